@@ -1,11 +1,10 @@
 using AccountRemarks;
 using HSUCF.WPF.Core;
-using Mt.Business.Core.Services;
-using Mt.Common;
-using Mt.Common.Config;
-using Mt.DataModel.Combine;
-using Mt.DataModel.Common;
-using Mt.Log;
+using Prironor.Business.Core.Services;
+using Prironor.Common.Config;
+using Prironor.DataModel.Combine;
+using Prironor.DataModel.Common;
+using Prironor.Log;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

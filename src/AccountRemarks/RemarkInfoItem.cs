@@ -1,4 +1,4 @@
-using Mt.DataModel.Combine;
+using Prironor.DataModel.Combine;
 using System.ComponentModel;
 
 namespace AccountRemarks

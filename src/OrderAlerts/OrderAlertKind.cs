@@ -1,4 +1,3 @@
-using Mt.Persistence.AccessNew.FilterExpression;
 
 namespace OrderAlerts
 {

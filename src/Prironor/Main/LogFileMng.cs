@@ -1,6 +1,6 @@
-using Mt.Common.Extend;
-using Mt.Common.Utilities;
-using Mt.Log;
+using Prironor.Common.Extend;
+using Prironor.Common.Utilities;
+using Prironor.Log;
 using System;
 using System.IO;
 using System.Linq;

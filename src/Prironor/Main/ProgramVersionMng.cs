@@ -1,4 +1,4 @@
-using Mt.Log;
+using Prironor.Log;
 using System;
 using System.IO;
 using System.Xml;

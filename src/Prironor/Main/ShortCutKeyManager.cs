@@ -1,11 +1,10 @@
-using Mt.DataModel.Interface;
+using Prironor.DataModel.Interface;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using HSUF.Controls;
 
 namespace Prironor.Main
 {

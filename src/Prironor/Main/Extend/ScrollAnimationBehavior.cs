@@ -1,4 +1,4 @@
-using Mt.Common.Utilities;
+using Prironor.Common.Utilities;
 using System;
 using System.Windows;
 using System.Windows.Controls;

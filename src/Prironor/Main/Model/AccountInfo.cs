@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 
-using Prironor.DataModel;
 using Prironor.Main;
 using Prironor.DataModel.Combine;
 

@@ -1,5 +1,5 @@
-using Mt.DataModel.Combine;
-using Mt.Log;
+using Prironor.DataModel.Combine;
+using Prironor.Log;
 using System;
 using System.Linq;
 using System.Xml.Linq;

@@ -1,14 +1,8 @@
 using System.Windows;
 using System.Windows.Controls;
-using Mt.DataModel.Login;
-using Mt.Common;
-using Mt.Business.Core;
-using Mt.Log;
-using Mt.Business.ClientUpdate;
+using Prironor.Log;
 using Prironor.Main.ViewModel;
 using System.Windows.Threading;
-using HSUCF.Tools;
-using Mt.Common.FileEncoding;
 
 namespace Prironor.Main.View
 {

@@ -1,4 +1,3 @@
-using HSUCF.Tools;
 using HSUCF.WPF.Controls;
 using Prironor.Common.Config;
 using Prironor.Common.Utilities;

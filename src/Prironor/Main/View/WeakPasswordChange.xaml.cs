@@ -5,9 +5,9 @@ using System.Windows;
 using HSUCF.WPF.Controls;
 using Prironor.Main.Model;
 using Prironor.Main.ViewModel;
-using Mt.DataModel.Combine;
-using Mt.DataModel.Common;
-using Mt.Common.Utilities;
+using Prironor.DataModel.Combine;
+using Prironor.DataModel.Common;
+using Prironor.Common.Utilities;
 
 namespace Prironor.Main.View
 {

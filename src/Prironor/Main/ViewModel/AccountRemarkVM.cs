@@ -5,7 +5,6 @@ using Prironor.Common.Utilities;
 using Prironor.DataModel.Combine;
 using Prironor.DataModel.Common;
 using Prironor.DataModel.Rsponse;
-using Prironor.Log.Controller;
 using HSUCF.WPF.Controls;
 using HSUCF.WPF.Core;
 using System;

@@ -1,25 +1,21 @@
-using Mt.Common.Extend;
-using Mt.DataModel.ApiData;
-using Mt.DataModel.Combine;
-using Mt.DataModel.Common;
-using Mt.DataModel.Interface;
-using Mt.DataModel.Notice;
-using Mt.DataModel.Request;
+using Prironor.Common.Extend;
+using Prironor.DataModel.Combine;
+using Prironor.DataModel.Common;
+using Prironor.DataModel.Interface;
+using Prironor.DataModel.Request;
 using System;
 using System.Collections.Generic;
 using System.Windows.Input;
 using System.Collections.ObjectModel;
-using Mt.DataModel.Rsponse;
-using Mt.Business.Core.Services;
+using Prironor.DataModel.Rsponse;
+using Prironor.Business.Core.Services;
 using System.Threading.Tasks;
 using Prironor.Main.Model;
-using Mt.Common.Utilities;
+using Prironor.Common.Utilities;
 using System.Windows;
 using HSUCF.WPF.Controls;
 using HSUCF.WPF.Core;
 using System.Windows.Controls;
-using Mt.DataModel.Request.FutureCondOrder;
-using Mt.DataModel.Request.F2CExch;
 
 namespace Prironor.Main.ViewModel
 {
@@ -150,7 +146,7 @@ namespace Prironor.Main.ViewModel
               // certificate id.
               return new RelayCommand<object>(obj =>
               {
-                  ReqGmCertQry reqPwd = new Mt.DataModel.Request.ReqGmCertQry();
+                  ReqGmCertQry reqPwd = new Prironor.DataModel.Request.ReqGmCertQry();
                   string[] args = obj as string[];
                   reqPwd.Password = (string)args[0];
                   reqPwd.PinCode = (string)args[1];

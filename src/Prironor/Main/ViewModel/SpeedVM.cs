@@ -1,4 +1,3 @@
-using HSUCF.Tools;
 using HSUCF.WPF.Core;
 using Lwolf;
 using Prironor.Common.Config;

@@ -1,9 +1,9 @@
 namespace Prironor.Main.View.Config
 {
-    using Mt.Business.Core.Services;
-    using Mt.Common.Config;
-    using Mt.Common.Extend;
-    using Mt.DataModel.Hq.Rsponse;
+    using Prironor.Business.Core.Services;
+    using Prironor.Common.Config;
+    using Prironor.Common.Extend;
+    using Prironor.DataModel.Hq.Rsponse;
     using System;
     using System.Collections.Concurrent;
     using System.Collections.Generic;

@@ -1,5 +1,4 @@
 using System.Windows.Controls;
-using Prironor.Main.ViewModel.Config;
 using Prironor.Main.ViewModel;
 
 namespace Prironor.Main.View.Config

@@ -1,0 +1,23 @@
+using System.Windows;
+using System.Windows.Media;
+
+namespace Prironor.Common.Utilities
+{
+    public static class VisualTreeUtility
+    {
+        /// <summary>The first element of type T below the parent, searched depth first.</summary>
+        public static T FindVisualChild<T>(DependencyObject parent) where T : DependencyObject
+        {
+            for (int i = 0; i < VisualTreeHelper.GetChildrenCount(parent); i++)
+            {
+                DependencyObject child = VisualTreeHelper.GetChild(parent, i);
+                T found = child as T ?? FindVisualChild<T>(child);
+                if (found != null)
+                {
+                    return found;
+                }
+            }
+            return null;
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace Prironor.Main.ViewModel
+{
+    public enum BoolEnum
+    {
+        是,
+        否
+    }
+}
