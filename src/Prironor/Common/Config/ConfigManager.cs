@@ -59,6 +59,16 @@ namespace Prironor.Common.Config
             get { return Get<OptionIndexConfig>(); }
         }
 
+        public ServerXmlConfig ServerXmlConfig
+        {
+            get { return Get<ServerXmlConfig>(); }
+        }
+
+        public AccountConfig AccountConfig
+        {
+            get { return Get<AccountConfig>(); }
+        }
+
         /// <summary>The text of the "all" choice in exchange, product and instrument lists.</summary>
         public string GetCurrentAllField()
         {

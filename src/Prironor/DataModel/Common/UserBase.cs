@@ -1,3 +1,5 @@
+using System.Threading;
+
 namespace Prironor.DataModel.Common
 {
     public enum BusiType
@@ -22,6 +24,22 @@ namespace Prironor.DataModel.Common
         public BusiType BusiType { get; set; }
 
         public string Remark { get; set; }
+
+        /// <summary>The session the account was signed in with.</summary>
+        public int SessionID { get; set; }
+
+        private readonly ManualResetEvent connected = new ManualResetEvent(false);
+
+        /// <summary>Waits until the connection to the counter is up; false when it is not in time.</summary>
+        public bool WaitEvent(int milliseconds)
+        {
+            return connected.WaitOne(milliseconds);
+        }
+
+        public void SetEvent()
+        {
+            connected.Set();
+        }
     }
 
     public class UserMgrBase

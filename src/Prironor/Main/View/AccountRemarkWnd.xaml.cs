@@ -16,6 +16,7 @@ namespace Prironor.Main.View
             InitializeComponent();
             // The view model closes the window through this callback and passes the dialog result.
             DataContext = new AccountRemarkVM(close);
+            Loaded += (s, e) => ((AccountRemarkVM)DataContext).LoadedCommand.Execute(null);
         }
         private void close(bool dialogRet)
         {

@@ -1,23 +1,34 @@
 using System;
+using System.Collections.ObjectModel;
 using System.Globalization;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using System.Threading.Tasks;
 using System.Windows.Input;
 using HSUCF.WPF.Controls;
+using Prironor.Business.Core.Services;
 using Prironor.Common.Config;
 using Prironor.Common.Utilities;
+using Prironor.DataModel.Combine;
+using Prironor.DataModel.Common;
 using Prironor.DataModel.Interface;
+using Prironor.Main.Model;
+using Prironor.Main.StartUp;
 
 namespace Prironor.Main.View
 {
     /// <summary>
     /// The main window: a menu item for each screen, each opened by Ctrl and the key in its Tag,
-    /// and the program and layout in use.
+    /// the signed-in accounts, the state of the sign-in and the program and layout in use.
     /// </summary>
     public partial class MainWnd : HsWindow, IShortCutKeySpi
     {
         private readonly ShortCutKeyManager shortCutKeyManager = new ShortCutKeyManager();
+        private readonly ConnectUIInfo connectUIInfo = new ConnectUIInfo();
+
+        /// <summary>The signed-in accounts, which the other screens are handed.</summary>
+        public ObservableCollection<AccountInfo> Accounts { get; } = new ObservableCollection<AccountInfo>();
 
         internal MainWnd(ProgramVersionMng versionMng)
         {
@@ -31,6 +42,32 @@ namespace Prironor.Main.View
                 item.InputGestureText = new KeyGesture(key, ModifierKeys.Control).GetDisplayStringForCulture(CultureInfo.CurrentCulture);
             }
             LoadMenusAndLayout();
+            accountList.ItemsSource = Accounts;
+            DataContext = connectUIInfo;
+            if (StartUpHelper.Instance.IsStartUpModeInvokered)
+            {
+                SignIn(StartUpHelper.Instance.cAccount, StartUpHelper.Instance.Psd);
+            }
+        }
+
+        /// <summary>Signs the account in off the UI thread and shows how it went.</summary>
+        private void SignIn(CAccount account, string password)
+        {
+            connectUIInfo.ConnectInfo = ResourceUtility.LoadString("strConnecting");
+            connectUIInfo.ConnectState = ConnectStateFlag.Connecting;
+            Task.Run(() => ClientService.GetInstance().Login(account, password)).ContinueWith(t => Dispatcher.Invoke(() =>
+            {
+                UserBase user = t.Result;
+                if (user == null)
+                {
+                    connectUIInfo.ConnectInfo = ResourceUtility.LoadString("strLoginFailed");
+                    connectUIInfo.ConnectState = ConnectStateFlag.DisConnected;
+                    return;
+                }
+                connectUIInfo.ConnectInfo = ResourceUtility.LoadString("strConnectSucceed");
+                connectUIInfo.ConnectState = ConnectStateFlag.Connected;
+                Accounts.Add(new AccountInfo(account) { Remark = user.Remark });
+            }));
         }
 
         public bool OnShortCutKey(ModifierKeys modifier, Key key, object param)
@@ -47,10 +84,10 @@ namespace Prironor.Main.View
             layoutInfo.Text = LangManager.IsChineseLang() ? program.Name + "  " + layout.Name : program.EnName + "  " + layout.EnName;
         }
 
-        private void ShowDialogWindow(Window window)
+        private bool? ShowDialogWindow(Window window)
         {
             window.Owner = this;
-            window.ShowDialog();
+            return window.ShowDialog();
         }
 
         private void ProgramView_Click(object sender, RoutedEventArgs e)
@@ -61,6 +98,17 @@ namespace Prironor.Main.View
         private void RiskConfigSet_Click(object sender, RoutedEventArgs e)
         {
             ShowDialogWindow(new RiskConfigSet());
+        }
+
+        private void AccountRemark_Click(object sender, RoutedEventArgs e)
+        {
+            if (ShowDialogWindow(new AccountRemarkWnd()) == true)
+            {
+                foreach (AccountInfo info in Accounts)
+                {
+                    info.Remark = ClientService.GetInstance().GetAllUsers().FirstOrDefault(x => x.AccountID == info.Account)?.Remark;
+                }
+            }
         }
 
         private void HsWindow_Closing(object sender, System.ComponentModel.CancelEventArgs e)

@@ -1,16 +1,24 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
+using Prironor.Common.Config;
+using Prironor.DataModel.Combine;
 using Prironor.DataModel.Common;
+using Prironor.Log;
+using TradeCounter;
 
 namespace Prironor.Business.Core.Services
 {
     /// <summary>The signed-in users and their connections to the trading counter.</summary>
     public class ClientService
     {
+        private const int AnswerTimeoutMs = 5000;
         private static readonly object locker = new object();
         private static ClientService instance;
 
         private readonly List<UserBase> users = new List<UserBase>();
+        private readonly Dictionary<UserBase, Session> sessions = new Dictionary<UserBase, Session>();
 
         public static ClientService GetInstance()
         {
@@ -49,6 +57,156 @@ namespace Prironor.Business.Core.Services
         public UserBase GetUserBaseByBusiType(BusiType busiType, string accountId)
         {
             return GetAllUsers().FirstOrDefault(x => x.BusiType == busiType && (string.IsNullOrEmpty(accountId) || x.AccountID == accountId));
+        }
+
+        /// <summary>
+        /// Signs the account in on the trade server its ServerKey names. The user signed in, with
+        /// the remark saved for it, joins the signed-in users; on a refusal nobody does and null
+        /// is returned.
+        /// </summary>
+        public UserBase Login(CAccount account, string password)
+        {
+            ServerConfig server = ConfigManager.GetInstance().ServerXmlConfig.TradeServer.FirstOrDefault(x => x.ServerKey == account.ServerKey);
+            if (server == null)
+            {
+                NLogger.LogSysError("登录失败：没有交易站点" + account.ServerKey, "Login");
+                return null;
+            }
+            var user = new UserBase { AccountID = account.Account, ServerKey = account.ServerKey, SessionID = account.SessionID };
+            var session = Connect(user);
+            int errorNo = -1;
+            string errorInfo = "连接失败";
+            if (session != null)
+            {
+                session.Api.ReqUserLogin(account.Account, password, server.BrokerID);
+                session.Wait(out errorNo, out errorInfo);
+            }
+            if (errorNo != 0)
+            {
+                NLogger.LogSysError("登录失败：" + account.Account + " " + errorInfo, "Login");
+                session?.Api.Release();
+                return null;
+            }
+            CounterAccount answer = session.Account;
+            user.AccountName = answer.Name;
+            user.OperatorNo = answer.OperatorNo;
+            user.BusiType = (BusiType)Enum.Parse(typeof(BusiType), answer.BusiType);
+            user.Remark = ConfigManager.GetInstance().AccountConfig.AccountRemarkInfos
+                .FirstOrDefault(x => x.Account == user.OperatorNo && x.FundAccount == user.AccountID)?.Remark;
+            lock (users)
+            {
+                UserBase old = users.FirstOrDefault(x => x.AccountID == user.AccountID);
+                if (old != null)
+                {
+                    users[users.IndexOf(old)] = user;
+                    ReleaseApi(old);
+                }
+                else
+                {
+                    users.Add(user);
+                }
+                sessions[user] = session;
+                if (users[0] == user)
+                {
+                    CurUserMgrBase.MainAccountID = user.AccountID;
+                    NLogger.AccountID = user.AccountID;
+                }
+            }
+            NLogger.LogSysInfo("登录成功：" + user.AccountID, "Login");
+            return user;
+        }
+
+        /// <summary>Ends the user's connection to the counter.</summary>
+        public void ReleaseApi(UserBase user)
+        {
+            Session session;
+            lock (users)
+            {
+                if (sessions.TryGetValue(user, out session))
+                {
+                    sessions.Remove(user);
+                }
+            }
+            session?.Api.Release();
+        }
+
+        /// <summary>Opens a connection of the user's own; null when it is not up in time.</summary>
+        private Session Connect(UserBase user)
+        {
+            var session = new Session(user);
+            session.Api.Connect();
+            if (!user.WaitEvent(AnswerTimeoutMs))
+            {
+                session.Api.Release();
+                return null;
+            }
+            return session;
+        }
+
+        /// <summary>One connection to the counter; it takes the counter's answers.</summary>
+        private class Session : ICounterSpi
+        {
+            private readonly AutoResetEvent answered = new AutoResetEvent(false);
+            private int errorNo;
+            private string errorInfo;
+
+            public Session(UserBase user)
+            {
+                User = user;
+                Api = new CounterApi(this);
+            }
+
+            public UserBase User { get; }
+
+            public CounterApi Api { get; }
+
+            public CounterAccount Account { get; private set; }
+
+            /// <summary>Waits for the answer to the request just sent.</summary>
+            public void Wait(out int errorNo, out string errorInfo)
+            {
+                if (answered.WaitOne(AnswerTimeoutMs))
+                {
+                    errorNo = this.errorNo;
+                    errorInfo = this.errorInfo;
+                }
+                else
+                {
+                    errorNo = -1;
+                    errorInfo = "柜台应答超时";
+                }
+            }
+
+            public void OnFrontConnected()
+            {
+                User.SetEvent();
+            }
+
+            public void OnRspUserLogin(CounterAccount account, int errorNo, string errorInfo)
+            {
+                Account = account;
+                Answer(errorNo, errorInfo);
+            }
+
+            public void OnRspUserPasswordUpdate(int errorNo, string errorInfo)
+            {
+                Answer(errorNo, errorInfo);
+            }
+
+            public void OnRspGmCert(GmCertOperation operation, CounterCert cert, int errorNo, string errorInfo, bool isLast)
+            {
+            }
+
+            public void OnRspQrySnapshot(CounterInstrument instrument, bool isLast)
+            {
+            }
+
+            private void Answer(int errorNo, string errorInfo)
+            {
+                this.errorNo = errorNo;
+                this.errorInfo = errorInfo;
+                answered.Set();
+            }
         }
     }
 }
