@@ -25,6 +25,9 @@ namespace Prironor.DataModel.Common
 
         public string Remark { get; set; }
 
+        /// <summary>The counter found the password weak at sign-in.</summary>
+        public bool IsWeakPassword { get; set; }
+
         /// <summary>The session the account was signed in with.</summary>
         public int SessionID { get; set; }
 

@@ -26,6 +26,7 @@ namespace Prironor.Main.View
     {
         private readonly ShortCutKeyManager shortCutKeyManager = new ShortCutKeyManager();
         private readonly ConnectUIInfo connectUIInfo = new ConnectUIInfo();
+        private WeakPasswordChange weakPasswordChange;
 
         /// <summary>The signed-in accounts, which the other screens are handed.</summary>
         public ObservableCollection<AccountInfo> Accounts { get; } = new ObservableCollection<AccountInfo>();
@@ -67,7 +68,21 @@ namespace Prironor.Main.View
                 connectUIInfo.ConnectInfo = ResourceUtility.LoadString("strConnectSucceed");
                 connectUIInfo.ConnectState = ConnectStateFlag.Connected;
                 Accounts.Add(new AccountInfo(account) { Remark = user.Remark });
+                if (user.IsWeakPassword)
+                {
+                    // The window hides when it is closed, so one serves every session.
+                    weakPasswordChange = weakPasswordChange ?? new WeakPasswordChange();
+                    weakPasswordChange.SetAccountInfo(Accounts, account, TradeServerOf(account), account.Account, account.SessionID);
+                    weakPasswordChange.Show();
+                }
             }));
+        }
+
+        /// <summary>The trade server of the account, or the first one.</summary>
+        private static ServerConfig TradeServerOf(CAccount account)
+        {
+            var servers = ConfigManager.GetInstance().ServerXmlConfig.TradeServer;
+            return servers.FirstOrDefault(x => x.ServerKey == account?.ServerKey) ?? servers.FirstOrDefault();
         }
 
         public bool OnShortCutKey(ModifierKeys modifier, Key key, object param)
@@ -109,6 +124,14 @@ namespace Prironor.Main.View
                     info.Remark = ClientService.GetInstance().GetAllUsers().FirstOrDefault(x => x.AccountID == info.Account)?.Remark;
                 }
             }
+        }
+
+        private void PinCodeManage_Click(object sender, RoutedEventArgs e)
+        {
+            var window = new PinCodeManage();
+            AccountInfo account = Accounts.FirstOrDefault();
+            window.SetAccountInfo(Accounts, account, TradeServerOf(account), account?.Account);
+            ShowDialogWindow(window);
         }
 
         private void HsWindow_Closing(object sender, System.ComponentModel.CancelEventArgs e)
