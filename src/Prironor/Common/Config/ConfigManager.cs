@@ -69,6 +69,11 @@ namespace Prironor.Common.Config
             get { return Get<AccountConfig>(); }
         }
 
+        public MailConfig MailConfig
+        {
+            get { return Get<MailConfig>(); }
+        }
+
         /// <summary>The text of the "all" choice in exchange, product and instrument lists.</summary>
         public string GetCurrentAllField()
         {

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.IO.Compression;
 using Prironor.Log;
 
 namespace Prironor.Common.Utilities
@@ -28,6 +30,19 @@ namespace Prironor.Common.Utilities
                 catch (Exception ex)
                 {
                     NLogger.LogSysInfo(ex.Message, "DeleteFiles");
+                }
+            }
+        }
+
+        /// <summary>Puts the files into one new zip file, each under its folder's name.</summary>
+        public static void ZipFiles(List<FileInfo> files, string zipFile)
+        {
+            File.Delete(zipFile);
+            using (ZipArchive archive = ZipFile.Open(zipFile, ZipArchiveMode.Create))
+            {
+                foreach (FileInfo file in files)
+                {
+                    archive.CreateEntryFromFile(file.FullName, file.Directory.Name + "/" + file.Name);
                 }
             }
         }

@@ -27,6 +27,7 @@ namespace Prironor.Main.View
         private readonly ShortCutKeyManager shortCutKeyManager = new ShortCutKeyManager();
         private readonly ConnectUIInfo connectUIInfo = new ConnectUIInfo();
         private WeakPasswordChange weakPasswordChange;
+        private LogDetailWnd logDetailWnd;
 
         /// <summary>The signed-in accounts, which the other screens are handed.</summary>
         public ObservableCollection<AccountInfo> Accounts { get; } = new ObservableCollection<AccountInfo>();
@@ -132,6 +133,18 @@ namespace Prironor.Main.View
             AccountInfo account = Accounts.FirstOrDefault();
             window.SetAccountInfo(Accounts, account, TradeServerOf(account), account?.Account);
             ShowDialogWindow(window);
+        }
+
+        private void LogDetail_Click(object sender, RoutedEventArgs e)
+        {
+            logDetailWnd = logDetailWnd ?? new LogDetailWnd();
+            logDetailWnd.Show();
+            logDetailWnd.Activate();
+        }
+
+        private void Speed_Click(object sender, RoutedEventArgs e)
+        {
+            ShowDialogWindow(new SpeedWnd());
         }
 
         private void HsWindow_Closing(object sender, System.ComponentModel.CancelEventArgs e)
