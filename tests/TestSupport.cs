@@ -18,6 +18,8 @@ namespace Prironor.Main.Tests
 
         public TempWorkingDirectory()
         {
+            // The shared config manager reads the program's own folder, wherever it is first asked for.
+            ConfigManager.GetInstance();
             Path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Path);
             Environment.CurrentDirectory = Path;

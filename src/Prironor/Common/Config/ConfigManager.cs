@@ -74,6 +74,16 @@ namespace Prironor.Common.Config
             get { return Get<MailConfig>(); }
         }
 
+        public ActionOrderWarningConfig ActionOrderWarningConfig
+        {
+            get { return Get<ActionOrderWarningConfig>(); }
+        }
+
+        public HoldShortcutsConfig HoldShortcutsConfig
+        {
+            get { return Get<HoldShortcutsConfig>(); }
+        }
+
         /// <summary>The text of the "all" choice in exchange, product and instrument lists.</summary>
         public string GetCurrentAllField()
         {

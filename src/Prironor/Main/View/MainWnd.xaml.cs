@@ -147,6 +147,11 @@ namespace Prironor.Main.View
             ShowDialogWindow(new SpeedWnd());
         }
 
+        private void Config_Click(object sender, RoutedEventArgs e)
+        {
+            ShowDialogWindow(new ConfigWnd());
+        }
+
         private void HsWindow_Closing(object sender, System.ComponentModel.CancelEventArgs e)
         {
             if (LogFileMng.GetInstance().NeedClear &&

@@ -5,6 +5,7 @@ using System.Threading;
 using Prironor.Common.Config;
 using Prironor.DataModel.Combine;
 using Prironor.DataModel.Common;
+using Prironor.DataModel.Hq.Rsponse;
 using Prironor.DataModel.Request;
 using Prironor.DataModel.Rsponse;
 using Prironor.Log;
@@ -123,6 +124,7 @@ namespace Prironor.Business.Core.Services
                 }
             }
             NLogger.LogSysInfo("登录成功：" + user.AccountID, "Login");
+            session.Api.ReqQrySnapshot();
             return user;
         }
 
@@ -328,6 +330,7 @@ namespace Prironor.Business.Core.Services
 
             public void OnRspQrySnapshot(CounterInstrument instrument, bool isLast)
             {
+                PublicDataService.GetInstance().AddSnapshot(instrument.Exchange, new RspQryHQSnapshot { HqTypeCode = instrument.Product, Code = instrument.Code });
             }
 
             private void Answer(int errorNo, string errorInfo)
