@@ -64,12 +64,12 @@ namespace Prironor.Main.Tests
         [Fact]
         public void CancelSavesNothing()
         {
-            UserBase user = SignIn("70003001", "654321", "trade2");
+            UserBase user = SignIn("80001001", "123456", "trade1");
             bool? closed = null;
             var vm = new AccountRemarkVM(result => closed = result);
             vm.LoadedCommand.Execute(null);
 
-            vm.RemarkInfos.Single(x => x.FundAccount == "70003001").Remark = "not saved";
+            vm.RemarkInfos.Single(x => x.FundAccount == "80001001").Remark = "not saved";
             vm.CancelCommand.Execute(null);
 
             Assert.False(closed);

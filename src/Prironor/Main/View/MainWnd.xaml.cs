@@ -152,6 +152,17 @@ namespace Prironor.Main.View
             ShowDialogWindow(new ConfigWnd());
         }
 
+        /// <summary>The readings shown are those of the signed-in operator, so someone must be signed in.</summary>
+        private void MonitorStatus_Click(object sender, RoutedEventArgs e)
+        {
+            if (ClientService.GetInstance().CurUserBase == null)
+            {
+                HsMessageBox.Show(this, ResourceUtility.LoadString("strSignInFirst"), ResourceUtility.LoadString("strPrompt"), MessageBoxButton.OK);
+                return;
+            }
+            ShowDialogWindow(new MonitorStatusWnd());
+        }
+
         private void HsWindow_Closing(object sender, System.ComponentModel.CancelEventArgs e)
         {
             if (LogFileMng.GetInstance().NeedClear &&
