@@ -441,7 +441,7 @@ namespace Prironor.Main.View
             List<MonitorInfo> list;
             // The "all" entry uses the same resource text for ID and name, so this comparison
             // matches only while both load the same string.
-            if (Exch.ExchangeID == ResourceUtility.LoadString("strAll"))
+            if (Exch == null || Exch.ExchangeID == ResourceUtility.LoadString("strAll"))
             {
                 //查询全部交易所
                 list = MonitorList.Where(p => p.FundAccount == ClientService.GetInstance().CurOperatorNo && p.type == MonitorType.returnTime && Convert.ToDouble(p.Values) > 0).ToList();
