@@ -37,6 +37,7 @@ namespace Prironor.Common.Utilities
         /// <summary>Puts the files into one new zip file, each under its folder's name.</summary>
         public static void ZipFiles(List<FileInfo> files, string zipFile)
         {
+            Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(zipFile)));
             File.Delete(zipFile);
             using (ZipArchive archive = ZipFile.Open(zipFile, ZipArchiveMode.Create))
             {
