@@ -43,9 +43,12 @@ namespace Prironor.Main.Tests
         }
 
         [Fact]
-        public void ConfirmSavesEveryRemarkAndTheNextSignInGetsIt()
+        public void ConfirmSavesEveryRemarkKeepsOthersAndTheNextSignInGetsIt()
         {
             SignIn("80001001", "123456", "trade1");
+            var other = new AccountRemarkInfo { Account = "9009", FundAccount = "90090001", Remark = "not signed in" };
+            ConfigManager.GetInstance().AccountConfig.AccountRemarkInfos.Add(other);
+            ConfigManager.GetInstance().Save<AccountConfig>();
             bool? closed = null;
             var vm = new AccountRemarkVM(result => closed = result);
             vm.LoadedCommand.Execute(null);
@@ -57,7 +60,10 @@ namespace Prironor.Main.Tests
 
             Assert.True(closed);
             Assert.Equal(remark, ClientService.GetInstance().GetAllUsers().Single(x => x.AccountID == "80001001").Remark);
-            Assert.Contains(new FreshConfigManager().AccountConfig.AccountRemarkInfos, x => x.FundAccount == "80001001" && x.Remark == remark);
+            var saved = new FreshConfigManager().AccountConfig.AccountRemarkInfos;
+            Assert.Contains(saved, x => x.FundAccount == "80001001" && x.Remark == remark);
+            Assert.Single(saved, x => x.FundAccount == "80001001");
+            Assert.Contains(saved, x => x.FundAccount == other.FundAccount && x.Remark == other.Remark);
             Assert.Equal(remark, SignIn("80001001", "123456", "trade1").Remark);
         }
 

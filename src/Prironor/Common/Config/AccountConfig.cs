@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Prironor.DataModel.Combine;
 
 namespace Prironor.Common.Config
@@ -8,10 +9,11 @@ namespace Prironor.Common.Config
     {
         public List<AccountRemarkInfo> AccountRemarkInfos { get; set; } = new List<AccountRemarkInfo>();
 
-        /// <summary>Replaces every remark with the ones given and writes them.</summary>
+        /// <summary>Replaces the saved remark of each account given, adds the new ones and writes them all.</summary>
         public void SaveAccountRemarkInfo(List<AccountRemarkInfo> infos)
         {
-            AccountRemarkInfos = infos;
+            AccountRemarkInfos.RemoveAll(x => infos.Any(y => y.Account == x.Account && y.FundAccount == x.FundAccount));
+            AccountRemarkInfos.AddRange(infos);
             ConfigManager.GetInstance().Save<AccountConfig>();
         }
     }
