@@ -24,9 +24,9 @@ namespace Prironor.Main.Tests
         /// Makes a request as PinCodeChangeVM.GmReqCommand does (its task also names the message
         /// box, which Mono can't load) and returns the packets answered.
         /// </summary>
-        private Tuple<RspGmCertQry, int, bool>[] Request(string password, Action<UserBase> send)
+        private Tuple<RspGmCertQry, int, bool>[] Request(string password, Action<UserBase> send, string pin = "8888")
         {
-            var request = new ReqGmCertQry { FundAccount = "70003001", Password = password, PinCode = "8888", PasswordType = '2', BrokerID = "6000" };
+            var request = new ReqGmCertQry { FundAccount = "70003001", Password = password, PinCode = pin, PasswordType = '2', BrokerID = "6000" };
             UserBase user = ClientService.GetInstance().InitGm(request, Server);
             Assert.True(user.WaitEvent(5000));
             Assert.Equal(ApiStatus.Connected, ClientService.GetInstance().GetApiConnectStatus(user));
@@ -58,6 +58,10 @@ namespace Prironor.Main.Tests
                 Assert.All(queried, x => Assert.Equal(2, x.Item2));
                 Assert.Equal(new[] { false, true }, queried.Select(x => x.Item3));
                 Assert.Contains(queried, x => x.Item1.CertID == applied.Item1.CertID && x.Item1.OperatorID == "3001");
+
+                RspGmCertQry wrongPin = Request("654321", user => ClientService.GetInstance().ReqGmCertRevoke(applied.Item1.CertID, user), "1111").Single().Item1;
+                Assert.Equal("PIN码错误", wrongPin.ErrorInfo);
+                Assert.Equal(2, Request("654321", user => ClientService.GetInstance().ReqGmCertQuery(new List<RspGmCertQry>(), user)).Length);
 
                 foreach (var cert in queried)
                 {

@@ -135,8 +135,8 @@ namespace TradeCounter
 
         /// <summary>
         /// Enroll needs a PIN and adds a certificate; Query answers one packet per certificate, or
-        /// one empty packet; Reset sets the PIN; Revoke removes the certificate named; Delay extends
-        /// every certificate by a year.
+        /// one empty packet; Reset sets the PIN of an account with a certificate; with the current
+        /// PIN, Revoke removes the certificate named and Delay extends every certificate by a year.
         /// </summary>
         public void ReqGmCert(GmCertOperation operation, string fundAccount, string password, string pin, string certId)
         {
@@ -187,6 +187,10 @@ namespace TradeCounter
                     answers.AddRange(list);
                     return null;
                 case GmCertOperation.Reset:
+                    if (list.Count == 0)
+                    {
+                        return "证书不存在";
+                    }
                     account.Pin = pin;
                     answers.Add(list.FirstOrDefault());
                     return null;
@@ -196,6 +200,10 @@ namespace TradeCounter
                     {
                         return "证书不存在";
                     }
+                    if (pin != account.Pin)
+                    {
+                        return "PIN码错误";
+                    }
                     list.Remove(revoked);
                     answers.Add(revoked);
                     return null;
@@ -203,6 +211,10 @@ namespace TradeCounter
                     if (list.Count == 0)
                     {
                         return "证书不存在";
+                    }
+                    if (pin != account.Pin)
+                    {
+                        return "PIN码错误";
                     }
                     list.ForEach(c => c.Expiry = c.Expiry.AddYears(1));
                     answers.AddRange(list);
