@@ -192,7 +192,7 @@ namespace TradeCounter
                         return "证书不存在";
                     }
                     account.Pin = pin;
-                    answers.Add(list.FirstOrDefault());
+                    answers.Add(list[0]);
                     return null;
                 case GmCertOperation.Revoke:
                     CounterCert revoked = list.FirstOrDefault(c => c.CertID == certId);

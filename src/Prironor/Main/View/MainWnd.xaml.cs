@@ -71,7 +71,7 @@ namespace Prironor.Main.View
                 Accounts.Add(new AccountInfo(account) { Remark = user.Remark });
                 if (user.IsWeakPassword)
                 {
-                    // The window hides when it is closed, so one serves every session.
+                    // The window hides when it is closed, so one serves every sign-in.
                     weakPasswordChange = weakPasswordChange ?? new WeakPasswordChange();
                     weakPasswordChange.SetAccountInfo(Accounts, account, TradeServerOf(account), account.Account, account.SessionID);
                     weakPasswordChange.Show();
