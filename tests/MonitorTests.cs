@@ -2,6 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Diagnostics;
+using System.Text;
+using System.Threading.Tasks;
 using Microsoft.Data.Sqlite;
 using Prironor.Business.Core.Services;
 using Prironor.Common.Utilities;
@@ -85,6 +88,31 @@ namespace Prironor.Main.Tests
                 vm.Exch = exchange;
                 vm.SwitchExchangeCommand.Execute(null);
                 Assert.Equal(new[] { 100d * (Array.IndexOf(exchanges, exchange.ExchangeID) + 1) }, vm.ValuesTradeSpeed);
+            }
+        }
+
+        [Fact]
+        public void AnalyserOutputOfAnySizeIsReadAndItsOrdersWithAResponseTimeAreCharted()
+        {
+            SignInTests.SignIn("80001001", "123456", "trade1");
+            string me = ClientService.GetInstance().CurOperatorNo;
+            using (new TempWorkingDirectory())
+            {
+                // Mono starts a process with the backslashes of its path turned into separators.
+                // The analyser reads its "exit", then writes more than a pipe holds to both of its
+                // outputs.
+                string current = Directory.GetCurrentDirectory();
+                string analyser = Path.Combine(current, "Tools", "LogAnalyze.exe");
+                Directory.CreateDirectory(Path.GetDirectoryName(analyser));
+                File.WriteAllText(analyser, "#!/bin/sh\nread line\nyes | head -c 200000\nyes | head -c 200000 >&2\necho 统计完成\n");
+                Process.Start("chmod", "+x \"" + analyser + "\"").WaitForExit();
+                File.WriteAllText(Path.Combine(current, "Tools\\Order.csv"),
+                    "时间, 回报耗时（ms）, 账号, 交易所\n2026/09:30:00.100, 120, " + me + ", F1\n2026/09:30:01.100, , " + me + ", F1\n", Encoding.Default);
+
+                var load = Task.Run(() => new MonitorStatusViewModel());
+
+                Assert.True(load.Wait(30000));
+                Assert.Equal(new[] { 120d }, load.Result.ValuesTradeSpeed);
             }
         }
     }

@@ -161,7 +161,7 @@ namespace Prironor.Main.View
             LabelCpu.Clear();
             ValuesCpu.Clear();
 
-            var list = MonitorList.Where(p => Convert.ToDouble(p.Values) != 0 && p.FundAccount == ClientService.GetInstance().CurOperatorNo && p.type == MonitorType.cpu).ToList();
+            var list = MonitorList.Where(p => p.FundAccount == ClientService.GetInstance().CurOperatorNo && p.type == MonitorType.cpu && Convert.ToDouble(p.Values) != 0).ToList();
             double max;
             double min;
             double av;
@@ -236,7 +236,7 @@ namespace Prironor.Main.View
 
             // Same as ShowCpuInfo, but for the modulesCpu readings. It shares the CPU chart and
             // text with ShowCpuInfo, and whichever runs last wins.
-            var list = MonitorList.Where(p => Convert.ToDouble(p.Values) != 0 && p.FundAccount == ClientService.GetInstance().CurOperatorNo && p.type == MonitorType.modulesCpu).ToList();
+            var list = MonitorList.Where(p => p.FundAccount == ClientService.GetInstance().CurOperatorNo && p.type == MonitorType.modulesCpu && Convert.ToDouble(p.Values) != 0).ToList();
             double max;
             double min;
             double av;
@@ -304,7 +304,7 @@ namespace Prironor.Main.View
             LabelMem.Clear();
             ValuesMem.Clear();
 
-            var list = MonitorList.Where(p => Convert.ToDouble(p.Values) != 0 && p.FundAccount == ClientService.GetInstance().CurOperatorNo && p.type == MonitorType.mem).ToList();
+            var list = MonitorList.Where(p => p.FundAccount == ClientService.GetInstance().CurOperatorNo && p.type == MonitorType.mem && Convert.ToDouble(p.Values) != 0).ToList();
             double max;
             double min;
             double av;
@@ -373,7 +373,7 @@ namespace Prironor.Main.View
             LabelMem.Clear();
             ValuesMem.Clear();
 
-            var list = MonitorList.Where(p => Convert.ToDouble(p.Values) != 0 && p.FundAccount == ClientService.GetInstance().CurOperatorNo && p.type == MonitorType.modulesMem).ToList();
+            var list = MonitorList.Where(p => p.FundAccount == ClientService.GetInstance().CurOperatorNo && p.type == MonitorType.modulesMem && Convert.ToDouble(p.Values) != 0).ToList();
             double max;
             double min;
             double av;
@@ -588,36 +588,43 @@ namespace Prironor.Main.View
             try
             {
                 var filepath = Path.Combine(Directory.GetCurrentDirectory(), "Tools\\Order.csv");
-                var sr = new StreamReader(new FileStream(filepath, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.ReadWrite), Encoding.Default);
-                var dataTable = CSVFileHelper.OpenCSV(filepath);
-                foreach (DataRow dr in dataTable.Rows)
+                using (var sr = new StreamReader(new FileStream(filepath, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.ReadWrite), Encoding.Default))
                 {
-                    MonitorInfo info = new MonitorInfo();
-                    DateTime dt;
-                    dt = new DateTime();
-                    // Parses the text after the first '/'. With no '/', IndexOf returns -1, so the
-                    // whole text is used. An unparsable time is stamped with the load time, and
-                    // the row is still counted.
-                    string t = dr["时间"].ToString().Substring(dr["时间"].ToString().IndexOf('/') + 1).Trim();
-                    if (DateTime.TryParse(t, out dt))
+                    var dataTable = CSVFileHelper.OpenCSV(filepath);
+                    foreach (DataRow dr in dataTable.Rows)
                     {
-                        info.UpdateTime = dt;
-                    }
-                    else
-                    {
-                        info.UpdateTime = DateTime.Now;
-                    }
-                    // The column keys start with a space and must match the CSV headers exactly. A
-                    // missing column throws, and the empty catch ends the import, keeping the rows
-                    // already added.
-                    info.Values = dr[" 回报耗时（ms）"].ToString().Trim();
-                    info.FundAccount = dr[" 账号"].ToString().Trim();
-                    // CSV rows are typed as response times, so they are shown only by ShowClInfo
-                    // and still pass its operator filter through the account column.
-                    info.type = MonitorType.returnTime;
-                    info.Exch = dr[" 交易所"].ToString().Trim();
+                        MonitorInfo info = new MonitorInfo();
+                        DateTime dt;
+                        dt = new DateTime();
+                        // Parses the text after the first '/'. With no '/', IndexOf returns -1, so the
+                        // whole text is used. An unparsable time is stamped with the load time, and
+                        // the row is still counted.
+                        string t = dr["时间"].ToString().Substring(dr["时间"].ToString().IndexOf('/') + 1).Trim();
+                        if (DateTime.TryParse(t, out dt))
+                        {
+                            info.UpdateTime = dt;
+                        }
+                        else
+                        {
+                            info.UpdateTime = DateTime.Now;
+                        }
+                        // The column keys start with a space and must match the CSV headers exactly. A
+                        // missing column throws, and the empty catch ends the import, keeping the rows
+                        // already added.
+                        info.Values = dr[" 回报耗时（ms）"].ToString().Trim();
+                        // A row without a response time holds no reading.
+                        if (info.Values == "")
+                        {
+                            continue;
+                        }
+                        info.FundAccount = dr[" 账号"].ToString().Trim();
+                        // CSV rows are typed as response times, so they are shown only by ShowClInfo
+                        // and still pass its operator filter through the account column.
+                        info.type = MonitorType.returnTime;
+                        info.Exch = dr[" 交易所"].ToString().Trim();
 
-                    MonitorList.Add(info);
+                        MonitorList.Add(info);
+                    }
                 }
             }
             catch
@@ -687,12 +694,15 @@ namespace Prironor.Main.View
                 p.StandardInput.WriteLine("exit");//输入命令
 
                 System.IO.StreamReader OutPut = p.StandardOutput;
+                // Both outputs are read before the wait, so a full pipe never stops the analyser.
+                p.BeginErrorReadLine();
+                string output = OutPut.ReadToEnd();
                 p.WaitForExit();
                 p.Close();
                 // Success is judged only by the completion text in the analyser's output. The exit
                 // code is not read, and any exception, such as a missing executable, returns
                 // false.
-                if (OutPut.ReadToEnd().IndexOf("统计完成") != -1)
+                if (output.IndexOf("统计完成") != -1)
                 {
                     b = true;
                 }
