@@ -150,9 +150,8 @@ namespace Prironor.Main.Extend
                     if (container != null)
                         offset += container.ActualHeight;
                 }
-                // Scrolls the shared lst viewer, which is the one found by the last
-                // ListBox_Loaded, not necessarily the sender's own viewer.
-                AnimatedScrollTo(lst, offset);
+                // Scrolls the sender's own viewer.
+                AnimatedScrollTo(VisualTreeUtility.FindVisualChild<ScrollViewer>(lvList), offset);
             }
         }
 
@@ -167,7 +166,7 @@ namespace Prironor.Main.Extend
             var scrollViewer = (ScrollViewer)sender;
             // Half the wheel delta becomes pixels; one notch of 120 moves 60 up or down, clamped
             // to 0 and ScrollableHeight.
-            double offset = GetVerticalOffset(scrollViewer) - delta / 2;
+            double offset = scrollViewer.VerticalOffset - delta / 2;
             if (offset < 0)
                 AnimatedScrollTo(scrollViewer, 0);
             else if (offset > scrollViewer.ScrollableHeight)
@@ -191,7 +190,7 @@ namespace Prironor.Main.Extend
             if (waitTime < duration)
                 SetTimeDuration(scrollViewer, new TimeSpan(waitTime.Ticks / 3 * 2));
             Key key = e.Key;
-            double offset = GetVerticalOffset(scrollViewer);
+            double offset = scrollViewer.VerticalOffset;
             bool handled = false;
 
             if (key == Key.Down)
@@ -217,7 +216,7 @@ namespace Prironor.Main.Extend
 
             // Starts an animation only when the clamped target differs, so keys at an edge do
             // nothing.
-            if (offset != GetVerticalOffset(scrollViewer))
+            if (offset != scrollViewer.VerticalOffset)
                 AnimatedScrollTo(scrollViewer, offset);
 
             lastKeyDown = now;
@@ -261,6 +260,11 @@ namespace Prironor.Main.Extend
             // set earlier.
             SetTimeDuration(lst, new TimeSpan(0, 0, 0, 0, 200));
             SetPointsToScroll(lst, 16);
+            // A list loads again after it was unloaded, so each handler is removed before it is
+            // added.
+            listBox.SelectionChanged -= List_LayoutUpdated;
+            listBox.Loaded -= List_LayoutUpdated;
+            listBox.LayoutUpdated -= List_LayoutUpdated;
             listBox.SelectionChanged += List_LayoutUpdated;
             listBox.Loaded += List_LayoutUpdated;
             listBox.LayoutUpdated += List_LayoutUpdated;
@@ -272,6 +276,8 @@ namespace Prironor.Main.Extend
         //动画ScrollViewer的鼠标动作
         private static void AnimationScrollViewerBehavior(ScrollViewer scrollViewer)
         {
+            scrollViewer.PreviewMouseWheel -= ScrollViewer_MouseWheel;
+            scrollViewer.PreviewKeyDown -= ScrollViewer_KeyDownVertical;
             scrollViewer.PreviewMouseWheel += ScrollViewer_MouseWheel;
             scrollViewer.PreviewKeyDown += ScrollViewer_KeyDownVertical;
         }
