@@ -118,6 +118,7 @@ namespace Prironor.Main.ViewModel
                         || toMail == null
                         || toMail.Count == 0)
                     {
+                        postButton.Content = ResourceUtility.LoadString("strMainSubmitLog");
                         return;
                     }
 
@@ -151,43 +152,43 @@ namespace Prironor.Main.ViewModel
                         mailBody.Append("\r\n");
                     }
 
-                    mailMessage = new MailMessage();
-                    var addressFrom = new MailAddress(mailInfo.MailAccount);
-                    mailMessage.From = addressFrom;
-                    mailMessage.To.Add(toMail.First());
-                    for (int i = 1; i < toMail.Count; ++i)
-                    {
-                        mailMessage.CC.Add(toMail[i]);
-                    }
-                    mailMessage.Subject = mailSubject.ToString();
-                    mailMessage.Body = mailBody.ToString();
-                    int beginDay = -1;
-                    if (DateTime.Now.DayOfWeek == DayOfWeek.Monday)
-                    {
-                        beginDay = -3;
-                    }
-                    else if (DateTime.Now.DayOfWeek == DayOfWeek.Sunday)
-                    {
-                        beginDay = -2;
-                    }
-
-                    DateTime beginDate = DateTime.Now.Date.AddDays(beginDay);
-                    var files = new List<FileInfo>();
-                    files.AddRange(GetAccountLogs("LogBusi", beginDate));
-                    files.AddRange(GetAccountLogs("LogSys", beginDate));
-                    files.AddRange(GetStrategyLogs("Cmd", beginDate));
-                    files.AddRange(GetStrategyLogs("Calc", beginDate));
-                    files.AddRange(GetStrategyLogs("Wrapper", beginDate));
-
-                    string zipFile = "Log\\" + ClientService.GetInstance().CurUserMgrBase.MainAccountID + ".zip";
-                    FileUtility.ZipFiles(files, zipFile);
-                    mailMessage.Attachments.Add(new Attachment(zipFile));
-
-                    var smtp = new SmtpClient(mailInfo.Host, mailInfo.Port);
-                    smtp.Credentials = new NetworkCredential(mailAlias, mailPwd);
-                    smtp.EnableSsl = false; //设置是否为ssl加密连接
                     try
                     {
+                        mailMessage = new MailMessage();
+                        var addressFrom = new MailAddress(mailInfo.MailAccount);
+                        mailMessage.From = addressFrom;
+                        mailMessage.To.Add(toMail.First());
+                        for (int i = 1; i < toMail.Count; ++i)
+                        {
+                            mailMessage.CC.Add(toMail[i]);
+                        }
+                        mailMessage.Subject = mailSubject.ToString();
+                        mailMessage.Body = mailBody.ToString();
+                        int beginDay = -1;
+                        if (DateTime.Now.DayOfWeek == DayOfWeek.Monday)
+                        {
+                            beginDay = -3;
+                        }
+                        else if (DateTime.Now.DayOfWeek == DayOfWeek.Sunday)
+                        {
+                            beginDay = -2;
+                        }
+
+                        DateTime beginDate = DateTime.Now.Date.AddDays(beginDay);
+                        var files = new List<FileInfo>();
+                        files.AddRange(GetAccountLogs("LogBusi", beginDate));
+                        files.AddRange(GetAccountLogs("LogSys", beginDate));
+                        files.AddRange(GetStrategyLogs("Cmd", beginDate));
+                        files.AddRange(GetStrategyLogs("Calc", beginDate));
+                        files.AddRange(GetStrategyLogs("Wrapper", beginDate));
+
+                        string zipFile = "Log\\" + ClientService.GetInstance().CurUserMgrBase.MainAccountID + ".zip";
+                        FileUtility.ZipFiles(files, zipFile);
+                        mailMessage.Attachments.Add(new Attachment(zipFile));
+
+                        var smtp = new SmtpClient(mailInfo.Host, mailInfo.Port);
+                        smtp.Credentials = new NetworkCredential(mailAlias, mailPwd);
+                        smtp.EnableSsl = true; //设置是否为ssl加密连接
                         smtp.SendAsync(mailMessage, null);
                         //发送邮件完成时转到Client_SendCompleted()方法处理
                         smtp.SendCompleted += Client_SendCompleted;
