@@ -122,7 +122,7 @@ namespace Prironor.Main.View
                 txtNewPin.Focus();
                 return;
             }
-            else if (txtNewPin.Visibility == Visibility.Visible && txtRePin.Visibility == Visibility.Visible && txtNewPin.Value != txtRePin.Value)
+            else if (txtNewPin.Visibility == Visibility.Visible && txtRePin.Visibility == Visibility.Visible && !string.IsNullOrEmpty(txtRePin.Value) && txtNewPin.Value != txtRePin.Value)
             {
                 vm.MsgContent = ResourceUtility.LoadString("strPinNotConsistent");
                 txtRePin.Focus();

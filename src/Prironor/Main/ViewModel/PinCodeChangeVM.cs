@@ -58,7 +58,7 @@ namespace Prironor.Main.ViewModel
       }
       public void SetInfoAdd(List<RspGmCertQry> arr)
       {
-          arr = PinInfo;
+          PinInfo = arr;
       }
 
       /// <summary>

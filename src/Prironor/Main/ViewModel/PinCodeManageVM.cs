@@ -129,6 +129,9 @@ namespace Prironor.Main.ViewModel
                     // gives one box.
                     if (bLast)
                         HsMessageBox.Show(aa, ResourceUtility.LoadString("strPrompt"), MessageBoxButton.OK);
+                    // A query that ends in an error drops the rows buffered before it.
+                    if (iType == 2 && bLast)
+                        CertInfoListTemp.Clear();
                 }
                 else
                 {
