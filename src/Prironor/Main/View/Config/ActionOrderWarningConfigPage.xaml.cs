@@ -172,8 +172,8 @@ namespace Prironor.Main.View.Config
             }
             else
             {
-                this.dataGrid.SelectedItem = this.ConfigInfos.ElementAt(index);
-                this.dataGrid.SelectedIndex = index;
+                this.dataGrid.SelectedItem = this.ConfigInfos.ElementAt(index + 1);
+                this.dataGrid.SelectedIndex = index + 1;
             }
 
             this.ConfigInfos.Remove(item);

@@ -71,11 +71,11 @@ namespace Prironor.Main.View.Config
                     var _holdOperations = ConfigManager.GetInstance().HoldShortcutsConfig.HoldOperations;
                     foreach (var op in HoldOperations)
                     {
-                        // Stored entries are matched by Key and Offset. A duplicate pair makes
-                        // Single throw, which the catch below logs, and the save is skipped.
+                        // Stored entries are matched by Key and Offset; of a duplicate pair the
+                        // first is taken.
                         if (_holdOperations.Any(opr => opr.Key == op.Key && opr.Offset == op.Offset))
                         {
-                            var _op = _holdOperations.Single(opr => opr.Key == op.Key && opr.Offset == op.Offset);
+                            var _op = _holdOperations.First(opr => opr.Key == op.Key && opr.Offset == op.Offset);
                             if (_op != null)
                             {
                                 op.IsChecked = _op.IsChecked;
@@ -122,7 +122,7 @@ namespace Prironor.Main.View.Config
                 return;
             }
             // Selection moves before removal: one row clears it, the last row steps back one,
-            // otherwise the same index is kept.
+            // otherwise the next row is selected.
             var index = HoldOperations.IndexOf(op);
             if (HoldOperations.Count == 1)
             {
@@ -137,8 +137,8 @@ namespace Prironor.Main.View.Config
                 }
                 else
                 {
-                    dgShortcuts.SelectedItem = HoldOperations.ElementAt(index);
-                    dgShortcuts.SelectedIndex = index;
+                    dgShortcuts.SelectedItem = HoldOperations.ElementAt(index + 1);
+                    dgShortcuts.SelectedIndex = index + 1;
                 }
 
             HoldOperations.Remove(op);
