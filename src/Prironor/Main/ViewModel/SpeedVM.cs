@@ -157,6 +157,7 @@ namespace Prironor.Main.ViewModel
                                 else
                                 {
                                     strIP = str1[0].ToString();
+                                    strPort = "80";
                                 }
                             }
                         }
@@ -266,6 +267,7 @@ namespace Prironor.Main.ViewModel
                                 else
                                 {
                                     strIP = str1[0].ToString();
+                                    strPort = "80";
                                 }
                             }
                         }
