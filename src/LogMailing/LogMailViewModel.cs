@@ -179,10 +179,11 @@ namespace LogMailing
 
 
 
-                    // When no sender or recipients are configured, the command returns silently
-                    // and the button keeps the wait text, so later clicks are ignored.
+                    // When no sender or recipients are configured, the command puts the button's
+                    // text back and returns silently.
                     if (senderInfo == null || recvicerLst == null || recvicerLst.Count == 0)
                     {
+                        MailMesageItem.Content = ResourceUtility.LoadString(StringResource.MailConfig_View_Click_SendMail);
                         return;
                     }
 

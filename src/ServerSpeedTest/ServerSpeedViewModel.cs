@@ -99,18 +99,17 @@ namespace ServerSpeedTest
 
         /// <summary>
         /// '1' runs the trade test on qthread, '2' the quote test on tthread, '3' both; any other
-        /// char starts nothing. Starting again replaces the stored thread reference without
-        /// stopping the earlier thread.
+        /// char starts nothing. A test whose thread is still running is not started again.
         /// </summary>
         public void StartSpeedTests(char a)
         {
-            if (a == '1' || a == '3')
+            if ((a == '1' || a == '3') && (qthread == null || !qthread.IsAlive))
             {
                 qthread = new Thread(new ThreadStart(UpdateTradeSpeeds));
                 qthread.IsBackground = true;
                 qthread.Start();
             }
-            if (a == '2'||a=='3')
+            if ((a == '2'||a=='3') && (tthread == null || !tthread.IsAlive))
             {
                 tthread = new Thread(new ThreadStart(UpdateQuoteSpeeds));
                 tthread.IsBackground = true;
@@ -173,7 +172,7 @@ namespace ServerSpeedTest
                             {
                                 string[] ttipss = tips[1].ToString().Split(':');
                                 tip = ttipss[0].ToString();
-                                tport = ttipss[1].ToString();
+                                tport = ttipss.Length > 1 ? ttipss[1].ToString() : "80";
                             }
                         }
                         else
@@ -201,7 +200,7 @@ namespace ServerSpeedTest
                             {
                                 string[] ttipss = item.IP.Split(':');
                                 tip = ttipss[0].ToString();
-                                tport = ttipss[1].ToString();
+                                tport = ttipss.Length > 1 ? ttipss[1].ToString() : "80";
                             }
                         }
                         if (tip.IndexOf('@') >= 0)
@@ -296,7 +295,7 @@ namespace ServerSpeedTest
                                     {
                                         string[] ttipss = tips[1].ToString().Split(':');
                                         tip = ttipss[0].ToString();
-                                        tport = ttipss[1].ToString();
+                                        tport = ttipss.Length > 1 ? ttipss[1].ToString() : "80";
                                     }
                                 }
                                 else
@@ -320,7 +319,7 @@ namespace ServerSpeedTest
                                     {
                                         string[] ttipss = item.IP.Split(':');
                                         tip = ttipss[0].ToString();
-                                        tport = ttipss[1].ToString();
+                                        tport = ttipss.Length > 1 ? ttipss[1].ToString() : "80";
                                     }
                                 }
                                 
