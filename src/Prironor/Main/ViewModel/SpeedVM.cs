@@ -27,8 +27,8 @@ namespace Prironor.Main.ViewModel
         public List<SpeedAdress> lstTrade;
         public TelNet tel;
 
-        private Thread HqTesthread;
-        private Thread TradeTestThread1;
+        private Thread TradeTestThread;
+        private Thread HqTestThread;
         public SpeedVM()
         {
             HQspeedColl = new ObservableCollection<SpeedInfo>();
@@ -44,18 +44,18 @@ namespace Prironor.Main.ViewModel
         /// </summary>
         ~SpeedVM()
         {
-            if(HqTesthread != null)
-                HqTesthread.Abort();
-            if(TradeTestThread1 != null)
-                TradeTestThread1.Abort();
+            if(TradeTestThread != null)
+                TradeTestThread.Abort();
+            if(HqTestThread != null)
+                HqTestThread.Abort();
         }
         private void InitSpeedInfo()
         {
             // Rows start as not yet tested, with speed "-" and color 1, the same color used for a
             // failed connection.
-            ObservableCollection<ServerConfig> tardeserver = ConfigManager.GetInstance().ServerXmlConfig.TradeServer;
-            ObservableCollection<ServerConfig> Hqserver = ConfigManager.GetInstance().ServerXmlConfig.QuoteServer;
-            foreach(var item in tardeserver)
+            ObservableCollection<ServerConfig> tradeServers = ConfigManager.GetInstance().ServerXmlConfig.TradeServer;
+            ObservableCollection<ServerConfig> hqServers = ConfigManager.GetInstance().ServerXmlConfig.QuoteServer;
+            foreach(var item in tradeServers)
             {
                 SpeedInfo speedInfo = new SpeedInfo();
                 speedInfo.IP = item.IP;
@@ -66,7 +66,7 @@ namespace Prironor.Main.ViewModel
                 speedInfo.key = item.ServerKey;
                 TradespeedColl.Add(speedInfo);
             }
-            foreach(var item in Hqserver)
+            foreach(var item in hqServers)
             {
                 SpeedInfo speedInfo = new SpeedInfo();
                 speedInfo.IP = item.IP;
@@ -83,27 +83,26 @@ namespace Prironor.Main.ViewModel
         /// background thread, so the caller is not blocked while sockets connect. Each call starts
         /// a new thread and replaces the stored reference.
         /// </summary>
-        public void TestThread(char stypt)
+        public void TestThread(char testType)
         {
-            if(stypt == '1' || stypt == '3')
+            if(testType == '1' || testType == '3')
             {
-                // This thread runs the trade test; TradeTestThread1 below runs the quote test.
-                HqTesthread = new Thread(() =>
+                TradeTestThread = new Thread(() =>
                 {
                     TestTradeSpeed();
                 });
-                HqTesthread.IsBackground = true;
-                HqTesthread.Start();
+                TradeTestThread.IsBackground = true;
+                TradeTestThread.Start();
             }
 
-            if(stypt == '2' || stypt == '3')
+            if(testType == '2' || testType == '3')
             {
-                TradeTestThread1 = new Thread(() =>
+                HqTestThread = new Thread(() =>
                 {
                     TestHQSpeed();
                 });
-                TradeTestThread1.IsBackground = true;
-                TradeTestThread1.Start();
+                HqTestThread.IsBackground = true;
+                HqTestThread.Start();
             }
         }
         public ICommand TestHqSpeedCommand
@@ -145,18 +144,18 @@ namespace Prironor.Main.ViewModel
                     {
                         if(item.IP.IndexOf("//") > 0)
                         {
-                            string[] str = item.IP.Split(new string[] { "//" }, StringSplitOptions.None);
-                            if(str.Length != 0)
+                            string[] parts = item.IP.Split(new string[] { "//" }, StringSplitOptions.None);
+                            if(parts.Length != 0)
                             {
-                                string[] str1 = str[1].ToString().Split(':');
-                                if(str1.Count() > 1)
+                                string[] hostPort = parts[1].Split(':');
+                                if(hostPort.Count() > 1)
                                 {
-                                    strIP = str1[0].ToString();
-                                    strPort = str1[1].ToString();
+                                    strIP = hostPort[0];
+                                    strPort = hostPort[1];
                                 }
                                 else
                                 {
-                                    strIP = str1[0].ToString();
+                                    strIP = hostPort[0];
                                     strPort = "80";
                                 }
                             }
@@ -165,19 +164,19 @@ namespace Prironor.Main.ViewModel
                         {
                             // The last colon separates the port, so hosts that contain colons
                             // survive. "fe80::1:9001" has 3 colons and splits into 4 parts, giving
-                            // host "fe80::1" and port "9001" (str[count] is the last part). With
+                            // host "fe80::1" and port "9001" (parts[count] is the last part). With
                             // no colon the port defaults to 80.
                             Regex regex = new Regex(":");
                             int count = regex.Matches(item.IP).Count;
                             if(count >= 1)
                             {
-                                string[] str = item.IP.Split(':');
-                                for(int i = 0; i < str.Count() - 1; i++)
+                                string[] parts = item.IP.Split(':');
+                                for(int i = 0; i < parts.Count() - 1; i++)
                                 {
-                                    strIP = strIP + str[i] + ":";
+                                    strIP = strIP + parts[i] + ":";
                                 }
                                 strIP = strIP.Substring(0, strIP.Length - 1);
-                                strPort = str[count].ToString();
+                                strPort = parts[count];
                             }
                             else
                             {
@@ -187,8 +186,8 @@ namespace Prironor.Main.ViewModel
                         }
                         if(strIP.IndexOf('@') >= 0)
                         {
-                            string[] IP = strIP.Split('@');
-                            hostAddress.IP = IP[0].ToString();
+                            string[] hostParts = strIP.Split('@');
+                            hostAddress.IP = hostParts[0];
                         }
                         else
                         {
@@ -209,31 +208,31 @@ namespace Prironor.Main.ViewModel
             tel.doSocket(lstHq);
             foreach(SpeedAdress speedAddress in lstHq)
             {
-                foreach(var item1 in HQspeedColl)
+                foreach(var row in HQspeedColl)
                 {
                     // Rows are matched by key, not by position. A row whose key matches no address
                     // is left as it was.
-                    if(speedAddress.Key == item1.key)
+                    if(speedAddress.Key == row.key)
                     {
                         // A connected server measured at 0 ms shows "<1(ms)", while a failed one
                         // still shows its speed value. Color 2 marks success and 1 marks failure.
                         if(speedAddress.isconn == true && speedAddress.speed == 0)
                         {
-                            item1.Speed = "<1(ms)";
+                            row.Speed = "<1(ms)";
                         }
                         else
                         {
-                            item1.Speed = speedAddress.speed + "(ms)";
+                            row.Speed = speedAddress.speed + "(ms)";
                         }
                         if(speedAddress.isconn)
                         {
-                            item1.Statue = ResourceUtility.LoadString("strConnectSuccess1");
-                            item1.Color = 2;
+                            row.Statue = ResourceUtility.LoadString("strConnectSuccess1");
+                            row.Color = 2;
                         }
                         else
                         {
-                            item1.Statue = ResourceUtility.LoadString("strConnectFailed");
-                            item1.Color = 1;
+                            row.Statue = ResourceUtility.LoadString("strConnectFailed");
+                            row.Color = 1;
                         }
                     }
                 }
@@ -255,18 +254,18 @@ namespace Prironor.Main.ViewModel
                     {
                         if(item.IP.IndexOf("//") > 0)
                         {
-                            string[] str = item.IP.Split(new string[] { "//" }, StringSplitOptions.None);
-                            if(str.Length != 0)
+                            string[] parts = item.IP.Split(new string[] { "//" }, StringSplitOptions.None);
+                            if(parts.Length != 0)
                             {
-                                string[] str1 = str[1].ToString().Split(':');
-                                if(str1.Count() > 1)
+                                string[] hostPort = parts[1].Split(':');
+                                if(hostPort.Count() > 1)
                                 {
-                                    strIP = str1[0].ToString();//ip
-                                    strPort = str1[1].ToString();//port
+                                    strIP = hostPort[0];//ip
+                                    strPort = hostPort[1];//port
                                 }
                                 else
                                 {
-                                    strIP = str1[0].ToString();
+                                    strIP = hostPort[0];
                                     strPort = "80";
                                 }
                             }
@@ -277,13 +276,13 @@ namespace Prironor.Main.ViewModel
                             int count = regex.Matches(item.IP).Count;
                             if(count >= 1)
                             {
-                                string[] str = item.IP.Split(':');
-                                for(int i = 0; i < str.Count() - 1; i++)
+                                string[] parts = item.IP.Split(':');
+                                for(int i = 0; i < parts.Count() - 1; i++)
                                 {
-                                    strIP = strIP + str[i] + ":";
+                                    strIP = strIP + parts[i] + ":";
                                 }
                                 strIP = strIP.Substring(0, strIP.Length - 1);
-                                strPort = str[count].ToString();
+                                strPort = parts[count];
                             }
                             else
                             {
@@ -293,8 +292,8 @@ namespace Prironor.Main.ViewModel
                         }
                         if(strIP.IndexOf('@') >= 0)
                         {
-                            string[] IP = strIP.Split('@');
-                            hostAddress.IP = IP[0].ToString();
+                            string[] hostParts = strIP.Split('@');
+                            hostAddress.IP = hostParts[0];
                         }
                         else
                         {
@@ -313,27 +312,27 @@ namespace Prironor.Main.ViewModel
             tel.doSocket(lstTrade);
             foreach(SpeedAdress speedAddress in lstTrade)
             {
-                foreach(var item1 in TradespeedColl)
+                foreach(var row in TradespeedColl)
                 {
-                    if(speedAddress.Key == item1.key)
+                    if(speedAddress.Key == row.key)
                     {
                         if(speedAddress.isconn == true && speedAddress.speed == 0)
                         {
-                            item1.Speed = "<1(ms)";
+                            row.Speed = "<1(ms)";
                         }
                         else
                         {
-                            item1.Speed = speedAddress.speed + "(ms)";
+                            row.Speed = speedAddress.speed + "(ms)";
                         }
                         if(speedAddress.isconn)
                         {
-                            item1.Statue = ResourceUtility.LoadString("strConnectSuccess1");
-                            item1.Color = 2;
+                            row.Statue = ResourceUtility.LoadString("strConnectSuccess1");
+                            row.Color = 2;
                         }
                         else
                         {
-                            item1.Statue = ResourceUtility.LoadString("strConnectFailed");
-                            item1.Color = 1;
+                            row.Statue = ResourceUtility.LoadString("strConnectFailed");
+                            row.Color = 1;
                         }
                     }
                 }
