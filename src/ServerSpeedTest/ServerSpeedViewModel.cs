@@ -21,8 +21,8 @@ namespace ServerSpeedTest
         public List<Sydalio.SpeedAdress> QuoteAddresses = new List<Sydalio.SpeedAdress>();
         public List<Sydalio.SpeedAdress> TradeAddresses = new List<Sydalio.SpeedAdress>();
         public Sydalio.TelNet TelnetClient=new Sydalio.TelNet();
-        Thread qthread = null;
-        Thread tthread = null;
+        Thread tradeThread = null;
+        Thread quoteThread = null;
         /// <summary>
         /// Builds one row per configured server with a placeholder status and speed and Color 1,
         /// keyed by ServerKey. Rows are later matched to results only through that key.
@@ -64,13 +64,13 @@ namespace ServerSpeedTest
         /// </summary>
         ~ServerSpeedViewModel()
         {
-            if (qthread != null)
+            if (tradeThread != null)
             {
-                qthread.Abort();
+                tradeThread.Abort();
             }
-            if (tthread != null)
+            if (quoteThread != null)
             {
-                tthread.Abort();
+                quoteThread.Abort();
             }
         }
 
@@ -98,22 +98,22 @@ namespace ServerSpeedTest
         }
 
         /// <summary>
-        /// '1' runs the trade test on qthread, '2' the quote test on tthread, '3' both; any other
-        /// char starts nothing. A test whose thread is still running is not started again.
+        /// '1' runs the trade test on tradeThread, '2' the quote test on quoteThread, '3' both;
+        /// any other char starts nothing. A test whose thread is still running is not started again.
         /// </summary>
-        public void StartSpeedTests(char a)
+        public void StartSpeedTests(char testType)
         {
-            if ((a == '1' || a == '3') && (qthread == null || !qthread.IsAlive))
+            if ((testType == '1' || testType == '3') && (tradeThread == null || !tradeThread.IsAlive))
             {
-                qthread = new Thread(new ThreadStart(UpdateTradeSpeeds));
-                qthread.IsBackground = true;
-                qthread.Start();
+                tradeThread = new Thread(new ThreadStart(UpdateTradeSpeeds));
+                tradeThread.IsBackground = true;
+                tradeThread.Start();
             }
-            if ((a == '2'||a=='3') && (tthread == null || !tthread.IsAlive))
+            if ((testType == '2'||testType=='3') && (quoteThread == null || !quoteThread.IsAlive))
             {
-                tthread = new Thread(new ThreadStart(UpdateQuoteSpeeds));
-                tthread.IsBackground = true;
-                tthread.Start();
+                quoteThread = new Thread(new ThreadStart(UpdateQuoteSpeeds));
+                quoteThread.IsBackground = true;
+                quoteThread.Start();
             }
 
         }
