@@ -91,7 +91,7 @@ namespace Prironor.Main.View
                     // empty.
                     if (Exch == null) return;
 
-                    ShowClInfo();
+                    ShowTradeSpeedInfo();
                 });
             }
         }
@@ -147,7 +147,7 @@ namespace Prironor.Main.View
 
             ShowCpuInfo();
             ShowMemInfo();
-            ShowClInfo();
+            ShowTradeSpeedInfo();
             ShowPingInfo();
 
         }
@@ -169,13 +169,13 @@ namespace Prironor.Main.View
 
             if (list.Count > 0)
             {
-                max = Convert.ToDouble(list.Max(x => Convert.ToDouble(x.Values)));
+                max = list.Max(x => Convert.ToDouble(x.Values));
                 //筛选值里面最小的 ToDouble
-                min = Convert.ToDouble(list.Min(x => Convert.ToDouble(x.Values)));
+                min = list.Min(x => Convert.ToDouble(x.Values));
 
                 // Only the average is rounded to two decimals. The maximum and minimum are shown
                 // as parsed.
-                av = Math.Round(Convert.ToDouble(list.Average(x => Convert.ToDouble(x.Values))), 2);
+                av = Math.Round(list.Average(x => Convert.ToDouble(x.Values)), 2);
 
                 // The 50 threshold is inclusive. The "50%" label passed below is a separate
                 // literal and must be kept in step with it.
@@ -209,7 +209,7 @@ namespace Prironor.Main.View
                 var temp = list.Skip(i).Take(interval);
                 if (temp == null) continue;
 
-                ValuesCpu.Add(Math.Round(Convert.ToDouble(temp.Average(x => Convert.ToDouble(x.Values))), 2));
+                ValuesCpu.Add(Math.Round(temp.Average(x => Convert.ToDouble(x.Values)), 2));
 
                 // Each point is labelled with the time of the first reading in its block.
                 LabelCpu.Add(list[i].UpdateTime.ToString("HH:mm:ss"));
@@ -246,11 +246,11 @@ namespace Prironor.Main.View
 
             if (list.Count > 0)
             {
-                max = Convert.ToDouble(list.Max(x => Convert.ToDouble(x.Values)));
+                max = list.Max(x => Convert.ToDouble(x.Values));
                 //筛选值里面最小的 ToDouble
-                min = Convert.ToDouble(list.Min(x => Convert.ToDouble(x.Values)));
+                min = list.Min(x => Convert.ToDouble(x.Values));
 
-                av = Math.Round(Convert.ToDouble(list.Average(x => Convert.ToDouble(x.Values))), 2);
+                av = Math.Round(list.Average(x => Convert.ToDouble(x.Values)), 2);
 
                 overCnt = list.Where(p => Convert.ToDouble(p.Values) >= 50).ToList().Count;
 
@@ -279,7 +279,7 @@ namespace Prironor.Main.View
                 var temp = list.Skip(i).Take(interval);
                 if (temp == null) continue;
 
-                ValuesCpu.Add(Math.Round(Convert.ToDouble(temp.Average(x => Convert.ToDouble(x.Values))), 2));
+                ValuesCpu.Add(Math.Round(temp.Average(x => Convert.ToDouble(x.Values)), 2));
 
                 LabelCpu.Add(list[i].UpdateTime.ToString("HH:mm:ss"));
             }
@@ -312,11 +312,11 @@ namespace Prironor.Main.View
 
             if (list.Count > 0)
             {
-                max = Convert.ToDouble(list.Max(x => Convert.ToDouble(x.Values)));
+                max = list.Max(x => Convert.ToDouble(x.Values));
                 //筛选值里面最小的 ToDouble
-                min = Convert.ToDouble(list.Min(x => Convert.ToDouble(x.Values)));
+                min = list.Min(x => Convert.ToDouble(x.Values));
 
-                av = Math.Round(Convert.ToDouble(list.Average(x => Convert.ToDouble(x.Values))), 2);
+                av = Math.Round(list.Average(x => Convert.ToDouble(x.Values)), 2);
 
                 // The memory threshold is 80, inclusive, matching the "80%" label.
                 overCnt = list.Where(p => Convert.ToDouble(p.Values) >= 80).ToList().Count;
@@ -345,7 +345,7 @@ namespace Prironor.Main.View
                 var temp = list.Skip(i).Take(interval);
                 if (temp == null) continue;
 
-                ValuesMem.Add(Math.Round(Convert.ToDouble(temp.Average(x => Convert.ToDouble(x.Values))), 2));
+                ValuesMem.Add(Math.Round(temp.Average(x => Convert.ToDouble(x.Values)), 2));
 
                 LabelMem.Add(list[i].UpdateTime.ToString("HH:mm:ss"));
             }
@@ -381,11 +381,11 @@ namespace Prironor.Main.View
 
             if (list.Count > 0)
             {
-                max = Convert.ToDouble(list.Max(x => Convert.ToDouble(x.Values)));
+                max = list.Max(x => Convert.ToDouble(x.Values));
                 //筛选值里面最小的 ToDouble
-                min = Convert.ToDouble(list.Min(x => Convert.ToDouble(x.Values)));
+                min = list.Min(x => Convert.ToDouble(x.Values));
 
-                av = Math.Round(Convert.ToDouble(list.Average(x => Convert.ToDouble(x.Values))), 2);
+                av = Math.Round(list.Average(x => Convert.ToDouble(x.Values)), 2);
 
                 // The 1000 threshold is in megabytes, matching the "1000mb" label.
                 overCnt = list.Where(p => Convert.ToDouble(p.Values) >= 1000).ToList().Count;
@@ -414,7 +414,7 @@ namespace Prironor.Main.View
                 var temp = list.Skip(i).Take(interval);
                 if (temp == null) continue;
 
-                ValuesMem.Add(Math.Round(Convert.ToDouble(temp.Average(x => Convert.ToDouble(x.Values))), 2));
+                ValuesMem.Add(Math.Round(temp.Average(x => Convert.ToDouble(x.Values)), 2));
 
                 LabelMem.Add(list[i].UpdateTime.ToString("HH:mm:ss"));
             }
@@ -433,7 +433,7 @@ namespace Prironor.Main.View
         /// <summary>
         /// 成交速度
         /// </summary>
-        public void ShowClInfo()
+        public void ShowTradeSpeedInfo()
         {
             ValuesTradeSpeed.Clear();
             LabelTradeSpeed.Clear();
@@ -459,11 +459,11 @@ namespace Prironor.Main.View
 
             if (list.Count > 0)
             {
-                max = Convert.ToDouble(list.Max(x => Convert.ToDouble(x.Values)));
+                max = list.Max(x => Convert.ToDouble(x.Values));
                 //筛选值里面最小的 ToDouble
-                min = Convert.ToDouble(list.Min(x => Convert.ToDouble(x.Values)));
+                min = list.Min(x => Convert.ToDouble(x.Values));
 
-                av = Math.Round(Convert.ToDouble(list.Average(x => Convert.ToDouble(x.Values))), 2);
+                av = Math.Round(list.Average(x => Convert.ToDouble(x.Values)), 2);
 
                 // The 400 threshold is inclusive and is in milliseconds, matching the "400ms"
                 // label.
@@ -530,19 +530,19 @@ namespace Prironor.Main.View
                 // Only the exact text "0" counts as a disconnect. The maximum is taken over all
                 // readings, while the minimum and average skip disconnects and fall back to 0 when
                 // every reading is one.
-                var dissnum = list.Where(p => p.Values == "0").ToList();
-                var othernum = list.Where(p => p.Values != "0").ToList();
-                max = Convert.ToDouble(list.Max(x => Convert.ToDouble(x.Values)));
+                var disconnects = list.Where(p => p.Values == "0").ToList();
+                var connected = list.Where(p => p.Values != "0").ToList();
+                max = list.Max(x => Convert.ToDouble(x.Values));
                 //筛选值里面最小的 ToDouble
-                av = othernum.Count > 0 ? Math.Round(Convert.ToDouble(othernum.Average(x => Convert.ToDouble(x.Values))), 2) : 0;
-                min = othernum.Count > 0 ? Convert.ToDouble(othernum.Min(x => Convert.ToDouble(x.Values))) : 0;
+                av = connected.Count > 0 ? Math.Round(connected.Average(x => Convert.ToDouble(x.Values)), 2) : 0;
+                min = connected.Count > 0 ? connected.Min(x => Convert.ToDouble(x.Values)) : 0;
                 // Disconnects are zero, so they never reach the 100 ms count.
                 overCnt = list.Where(p => Convert.ToDouble(p.Values) >= 100).ToList().Count;
 
                 TextInfoPing = string.Format(ResourceUtility.LoadString("strMontiMax"), max) + "\n" +
                                            string.Format(ResourceUtility.LoadString("strMontiMin"), min) + "\n" +
                                            string.Format(ResourceUtility.LoadString("strMontiAve"), av) + "\n" +
-                                           string.Format(ResourceUtility.LoadString("strMontiDisTime"), dissnum.Count()) + "\n" +
+                                           string.Format(ResourceUtility.LoadString("strMontiDisTime"), disconnects.Count()) + "\n" +
                                            string.Format(ResourceUtility.LoadString("strMontiOverTime"), "100ms", overCnt);
             }
             else
@@ -565,7 +565,7 @@ namespace Prironor.Main.View
                 var temp = list.Skip(i).Take(interval);
                 if (temp == null) continue;
 
-                ValuesPing.Add(Math.Round(Convert.ToDouble(temp.Average(x => Convert.ToDouble(x.Values))), 2));
+                ValuesPing.Add(Math.Round(temp.Average(x => Convert.ToDouble(x.Values)), 2));
 
                 LabelPing.Add(list[i].UpdateTime.ToString("HH:mm:ss"));
             }
@@ -595,7 +595,6 @@ namespace Prironor.Main.View
                     {
                         MonitorInfo info = new MonitorInfo();
                         DateTime dt;
-                        dt = new DateTime();
                         // Parses the text after the first '/'. With no '/', IndexOf returns -1, so the
                         // whole text is used. An unparsable time is stamped with the load time, and
                         // the row is still counted.
@@ -618,8 +617,8 @@ namespace Prironor.Main.View
                             continue;
                         }
                         info.FundAccount = dr[" 账号"].ToString().Trim();
-                        // CSV rows are typed as response times, so they are shown only by ShowClInfo
-                        // and still pass its operator filter through the account column.
+                        // CSV rows are typed as response times, so they are shown only by
+                        // ShowTradeSpeedInfo and still pass its operator filter through the account column.
                         info.type = MonitorType.returnTime;
                         info.Exch = dr[" 交易所"].ToString().Trim();
 
@@ -657,8 +656,8 @@ namespace Prironor.Main.View
                 ExchangeList.Add(new Exchange { ExchangeID = "F5", ExchangeName = ResourceUtility.LoadString("strXINE") });
                 ExchangeList.Add(new Exchange { ExchangeID = "F6", ExchangeName = ResourceUtility.LoadString("strGFEX") });
             }
-            // Defaults the selection to the first entry, the "all" entry, so ShowClInfo starts
-            // with every exchange. Exch is null when neither business type matches.
+            // Defaults the selection to the first entry, the "all" entry, so ShowTradeSpeedInfo
+            // starts with every exchange. Exch is null when neither business type matches.
             this.Exch = ExchangeList.FirstOrDefault();
         }
 
@@ -668,7 +667,6 @@ namespace Prironor.Main.View
         /// <param name="strcmd">命令行</param>
         public static bool RunCommand(string strcmd)
         {
-            bool b = false;
             try
             {
                 //1.创建进程
@@ -693,22 +691,17 @@ namespace Prironor.Main.View
                 // buffered.
                 p.StandardInput.WriteLine("exit");//输入命令
 
-                System.IO.StreamReader OutPut = p.StandardOutput;
                 // Both outputs are read before the wait, so a full pipe never stops the analyser.
                 p.BeginErrorReadLine();
-                string output = OutPut.ReadToEnd();
+                string output = p.StandardOutput.ReadToEnd();
                 p.WaitForExit();
                 p.Close();
                 // Success is judged only by the completion text in the analyser's output. The exit
                 // code is not read, and any exception, such as a missing executable, returns
                 // false.
-                if (output.IndexOf("统计完成") != -1)
-                {
-                    b = true;
-                }
-                return b;
+                return output.IndexOf("统计完成") != -1;
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 return false;
             }
