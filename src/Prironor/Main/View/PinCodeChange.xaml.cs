@@ -38,12 +38,12 @@ namespace Prironor.Main.View
         /// visibility. The manage window passes a certificate ID only for destroy; otherwise CertID
         /// is null.
         /// </summary>
-        public void SetAccountInfo(ObservableCollection<AccountInfo> list, CAccount Account, ServerConfig System, string accountText, char stype, string CertID)
+        public void SetAccountInfo(ObservableCollection<AccountInfo> list, CAccount account, ServerConfig server, string accountText, char stype, string certId)
         {
             SetLocation(stype);
             cType = stype;
-            sCertID = CertID;
-            vm.SetAccountInfo(list, Account, System, accountText, stype);
+            sCertID = certId;
+            vm.SetAccountInfo(list, account, server, accountText, stype);
         }
         public void SetInfoAdd(List<RspGmCertQry> arr)
         {

@@ -23,9 +23,9 @@ namespace Prironor.Main.View
             DataContext = vm;
         }
 
-        public void SetAccountInfo(ObservableCollection<AccountInfo> list, CAccount Account, ServerConfig System, string accountText)
+        public void SetAccountInfo(ObservableCollection<AccountInfo> list, CAccount account, ServerConfig server, string accountText)
         {
-            vm.SetAccountInfo(list, Account, System, accountText);
+            vm.SetAccountInfo(list, account, server, accountText);
         }
 
         /// <summary>
@@ -46,8 +46,8 @@ namespace Prironor.Main.View
             if(sender == null)
                 return;
             // Created before the checks, so an early return leaves it unshown.
-            PinCodeChange wid = new PinCodeChange();
-            wid.Owner = this;
+            PinCodeChange dialog = new PinCodeChange();
+            dialog.Owner = this;
             GmCertInfo certInfo = null;
             HsButton hsbutton = sender as HsButton;
             if(hsbutton == null)
@@ -90,9 +90,9 @@ namespace Prironor.Main.View
             {
                 stype = '6';
             }
-            wid.SetAccountInfo(vm.AccountList, vm.DefaultAccount, vm.DefaultSystem, vm.TextAccount, stype, certInfo?.CertID);
+            dialog.SetAccountInfo(vm.AccountList, vm.DefaultAccount, vm.DefaultSystem, vm.TextAccount, stype, certInfo?.CertID);
             // Modal: this window stays blocked until the dialog closes.
-            wid.ShowDialog();
+            dialog.ShowDialog();
         }
 
         private void bthConfirm_Click(object sender, RoutedEventArgs e)

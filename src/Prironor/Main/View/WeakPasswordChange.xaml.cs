@@ -25,9 +25,9 @@ namespace Prironor.Main.View
             DataContext = vm;
         }
 
-        public void SetAccountInfo(ObservableCollection<AccountInfo> list, CAccount Account, ServerConfig System, string accountText, int SessionId)
+        public void SetAccountInfo(ObservableCollection<AccountInfo> list, CAccount account, ServerConfig server, string accountText, int sessionId)
         {
-            vm.SetAccountInfo(list, Account, System, accountText, SessionId);
+            vm.SetAccountInfo(list, account, server, accountText, sessionId);
         }
 
         /// <summary>

@@ -40,7 +40,7 @@ namespace Prironor.Main.ViewModel
       /// <summary>
       /// 界面绑定的用户账号信息
       /// </summary>
-      public void SetAccountInfo(ObservableCollection<AccountInfo> list, CAccount Account, ServerConfig System, String accountText, char stype)
+      public void SetAccountInfo(ObservableCollection<AccountInfo> list, CAccount account, ServerConfig server, String accountText, char stype)
       {
 
           foreach (var item in list)
@@ -49,10 +49,10 @@ namespace Prironor.Main.ViewModel
               // existing entries.
               AccountList.Insert(0, item);
           }
-          if (Account != null)
-             DefaultAccount = Account;
+          if (account != null)
+             DefaultAccount = account;
          
-          DefaultSystem = System;
+          DefaultSystem = server;
           TextAccount = accountText;
           cType = stype;
       }
@@ -146,11 +146,11 @@ namespace Prironor.Main.ViewModel
               // certificate id.
               return new RelayCommand<object>(obj =>
               {
-                  ReqGmCertQry reqPwd = new Prironor.DataModel.Request.ReqGmCertQry();
+                  ReqGmCertQry reqPwd = new ReqGmCertQry();
                   string[] args = obj as string[];
-                  reqPwd.Password = (string)args[0];
-                  reqPwd.PinCode = (string)args[1];
-                  String certid = (string)args[2];
+                  reqPwd.Password = args[0];
+                  reqPwd.PinCode = args[1];
+                  String certid = args[2];
                   reqPwd.PasswordType = '2';
                   reqPwd.FundAccount = TextAccount;
                   reqPwd.BrokerID = DefaultSystem.BrokerID;

@@ -106,29 +106,29 @@ namespace Prironor.Main.ViewModel
                 {
                     // An iType outside 1 to 5 leaves the text empty, yet a box still appears on
                     // the last packet.
-                    string aa = "";
+                    string failText = "";
                     switch (iType)
                     {
                         case 1:
-                            aa = ResourceUtility.LoadString("strApplyFailed") + value.ErrorInfo;
+                            failText = ResourceUtility.LoadString("strApplyFailed") + value.ErrorInfo;
                             break;
                         case 2:
-                            aa = ResourceUtility.LoadString("strQryFailed") + value.ErrorInfo;
+                            failText = ResourceUtility.LoadString("strQryFailed") + value.ErrorInfo;
                             break;
                         case 3:
-                            aa = ResourceUtility.LoadString("strModFailed") + value.ErrorInfo;
+                            failText = ResourceUtility.LoadString("strModFailed") + value.ErrorInfo;
                             break;
                         case 4:
-                            aa = ResourceUtility.LoadString("strDestructFailed") + value.ErrorInfo;
+                            failText = ResourceUtility.LoadString("strDestructFailed") + value.ErrorInfo;
                             break;
                         case 5:
-                            aa = ResourceUtility.LoadString("strDelayFailed") + value.ErrorInfo;
+                            failText = ResourceUtility.LoadString("strDelayFailed") + value.ErrorInfo;
                             break;
                     }
                     // The failure is shown only on the last packet, so a multi-packet response
                     // gives one box.
                     if (bLast)
-                        HsMessageBox.Show(aa, ResourceUtility.LoadString("strPrompt"), MessageBoxButton.OK);
+                        HsMessageBox.Show(failText, ResourceUtility.LoadString("strPrompt"), MessageBoxButton.OK);
                     // A query that ends in an error drops the rows buffered before it.
                     if (iType == 2 && bLast)
                         CertInfoListTemp.Clear();
@@ -142,16 +142,16 @@ namespace Prironor.Main.ViewModel
                         // listed C, B, A.
                         lock (CertInfoListTemp)
                         {
-                            GmCertInfo aa = CertInfoListTemp.FirstOrDefault(x => x.CertID == value.CertID);
-                            if (aa == null)
+                            GmCertInfo certInfo = CertInfoListTemp.FirstOrDefault(x => x.CertID == value.CertID);
+                            if (certInfo == null)
                             {
-                                aa = new GmCertInfo();
-                                CertInfoListTemp.Insert(0, aa);
+                                certInfo = new GmCertInfo();
+                                CertInfoListTemp.Insert(0, certInfo);
                             }
-                            aa.CertID = value.CertID;
-                            aa.OperatorID = value.OperatorID;
-                            aa.DeviceID = value.DeviceID;
-                            aa.CertInfo = value.CertInfo;
+                            certInfo.CertID = value.CertID;
+                            certInfo.OperatorID = value.OperatorID;
+                            certInfo.DeviceID = value.DeviceID;
+                            certInfo.CertInfo = value.CertInfo;
 
                             // On the last packet the buffer replaces the bound list in one step
                             // and is emptied for the next query.
@@ -168,27 +168,27 @@ namespace Prironor.Main.ViewModel
                         }
                     }
                     // The success text also appends ErrorInfo.
-                    string bb = "";
+                    string successText = "";
                     switch (iType)
                     {
                         case 1:
-                            bb = ResourceUtility.LoadString("strApplySuccessful") + value.ErrorInfo;
+                            successText = ResourceUtility.LoadString("strApplySuccessful") + value.ErrorInfo;
                             break;
                         case 2:
-                            bb = ResourceUtility.LoadString("strQrySuccessful") + value.ErrorInfo;
+                            successText = ResourceUtility.LoadString("strQrySuccessful") + value.ErrorInfo;
                             break;
                         case 3:
-                            bb = ResourceUtility.LoadString("strModSuccessful") + value.ErrorInfo;
+                            successText = ResourceUtility.LoadString("strModSuccessful") + value.ErrorInfo;
                             break;
                         case 4:
-                            bb = ResourceUtility.LoadString("strDestructSuccessful") + value.ErrorInfo;
+                            successText = ResourceUtility.LoadString("strDestructSuccessful") + value.ErrorInfo;
                             break;
                         case 5:
-                            bb = ResourceUtility.LoadString("strDelaySuccessful") + value.ErrorInfo;
+                            successText = ResourceUtility.LoadString("strDelaySuccessful") + value.ErrorInfo;
                             break;
                     }
                     if (bLast)
-                        HsMessageBox.Show(bb, ResourceUtility.LoadString("strPrompt"), MessageBoxButton.OK);
+                        HsMessageBox.Show(successText, ResourceUtility.LoadString("strPrompt"), MessageBoxButton.OK);
                 }
 
             }), null);
@@ -197,7 +197,7 @@ namespace Prironor.Main.ViewModel
         /// 设置账户
         /// </summary>
         /// <param name="list"></param>
-        public void SetAccountInfo(ObservableCollection<AccountInfo> list, CAccount Account, ServerConfig System, string accountText)
+        public void SetAccountInfo(ObservableCollection<AccountInfo> list, CAccount account, ServerConfig server, string accountText)
         {
             // Entries are added, never replaced, so repeated calls accumulate. Inserting at 0
             // reverses order: [a, b, c] becomes [c, b, a].
@@ -206,12 +206,12 @@ namespace Prironor.Main.ViewModel
                 AccountList.Insert(0, info);
             }
 
-            // A null Account keeps the previous default.
-            if (Account != null)
+            // A null account keeps the previous default.
+            if (account != null)
             {
-                DefaultAccount = Account;
+                DefaultAccount = account;
             }
-            DefaultSystem = System;
+            DefaultSystem = server;
             TextAccount = accountText;
 
             // Removing before adding keeps one subscription however often this runs, so each
