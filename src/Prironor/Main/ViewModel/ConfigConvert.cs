@@ -17,9 +17,8 @@ namespace Prironor.Main.ViewModel
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            // Returns true only for the BoolEnum member whose value is 0; every other member gives
-            // false.
-            if ((int)(BoolEnum)value == 0)
+            // Returns true only for BoolEnum.是; every other member gives false.
+            if ((BoolEnum)value == BoolEnum.是)
                 return true;
             else
                 return false;
