@@ -39,7 +39,7 @@ namespace Prironor.Main.ViewModel
         public LogDetailVm(HsWindow win)
         {
             window = win;
-            ((Window) window).Activated += (a, b) => LogBuff = NLogger.LogBuffer;
+            window.Activated += (a, b) => LogBuff = NLogger.LogBuffer;
         }
 
         public ICommand ViewActived
@@ -250,16 +250,16 @@ namespace Prironor.Main.ViewModel
         /// <summary>
         /// 获得账户对应的日志
         /// </summary>
-        public List<FileInfo> GetAccountLogs(string str, DateTime beginData)
+        public List<FileInfo> GetAccountLogs(string folder, DateTime beginDate)
         {
-            string logPath = "Log\\" + ClientService.GetInstance().CurUserMgrBase.MainAccountID + "\\" + str;
+            string logPath = "Log\\" + ClientService.GetInstance().CurUserMgrBase.MainAccountID + "\\" + folder;
             var returnList = new List<FileInfo>();
             try
             {
                 FileInfo[] files = new DirectoryInfo(logPath).GetFiles();
                 if (files != null)
                 {
-                    returnList = files.Where(p => p.CreationTime >= beginData).ToList();
+                    returnList = files.Where(p => p.CreationTime >= beginDate).ToList();
                 }
             }
             catch (Exception)
@@ -271,16 +271,16 @@ namespace Prironor.Main.ViewModel
         /// <summary>
         /// 获得策略对应的日志
         /// </summary>
-        public List<FileInfo> GetStrategyLogs(string str, DateTime beginData)
+        public List<FileInfo> GetStrategyLogs(string folder, DateTime beginDate)
         {
-            string logPath = "Log\\" + str;
+            string logPath = "Log\\" + folder;
             var returnList = new List<FileInfo>();
             try
             {
                 FileInfo[] files = new DirectoryInfo(logPath).GetFiles("*.log");
                 if (files != null)
                 {
-                    returnList = files.Where(p => p.CreationTime >= beginData).ToList();
+                    returnList = files.Where(p => p.CreationTime >= beginDate).ToList();
                 }
             }
             catch (Exception)
