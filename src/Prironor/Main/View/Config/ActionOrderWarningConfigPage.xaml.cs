@@ -18,11 +18,11 @@ namespace Prironor.Main.View.Config
     /// </summary>
     public partial class ActionOrderWarningConfigPage : UserControl, INotifyPropertyChanged
     {
-        #region Fileds
+        #region Fields
         private string _all;
         public ObservableCollection<ActionOrderWarningInfo> _ConfigInfos;
-        public List<string> _ExchangeTypes;
-        #endregion Fileds
+        public List<string> _ExchangeNames;
+        #endregion Fields
 
         public ActionOrderWarningConfigPage()
         {
@@ -35,7 +35,7 @@ namespace Prironor.Main.View.Config
             {
                 // Each rule is cloned, so grid edits leave the stored config untouched until
                 // SaveConfig.
-                this.ConfigInfos.Add((cfg.Clone() as ActionOrderWarningInfo));
+                this.ConfigInfos.Add(cfg.Clone() as ActionOrderWarningInfo);
             }
             this.dataGrid.ItemsSource = this.ConfigInfos;
 
@@ -76,10 +76,10 @@ namespace Prironor.Main.View.Config
         /// </summary>
         public List<string> ExchangeNames
         {
-            get { return _ExchangeTypes; }
+            get { return _ExchangeNames; }
             set
             {
-                _ExchangeTypes = value;
+                _ExchangeNames = value;
             }
         }
 
@@ -90,7 +90,7 @@ namespace Prironor.Main.View.Config
             if (exchangeID != null && PublicDataService.GetInstance().Market.ContainsKey(exchangeID))
             {
                 // Each distinct HqTypeCode becomes one product entry.
-                productIDs = new List<string>(PublicDataService.GetInstance().Market[exchangeID].GroupBy(p => p.HqTypeCode).Select(p => p.Key).ToList());
+                productIDs = PublicDataService.GetInstance().Market[exchangeID].GroupBy(p => p.HqTypeCode).Select(p => p.Key).ToList();
             }
             productIDs.Insert(0, this._all);
             return productIDs;
@@ -98,14 +98,14 @@ namespace Prironor.Main.View.Config
 
         public List<string> GetInstrumentIDs(string exchangeID, string productID)
         {
-            var curOdrs = new List<string>();
+            var instrumentIDs = new List<string>();
             if (exchangeID != null && PublicDataService.GetInstance().Market.ContainsKey(exchangeID))
             {
                 //取产品下所有的合约
-                curOdrs = new List<string>(PublicDataService.GetInstance().Market[exchangeID].Where(p => p.HqTypeCode == productID).GroupBy(p => p.Code).Select(p => p.Key).ToList());
+                instrumentIDs = PublicDataService.GetInstance().Market[exchangeID].Where(p => p.HqTypeCode == productID).GroupBy(p => p.Code).Select(p => p.Key).ToList();
             }
-            curOdrs.Insert(0, this._all);
-            return curOdrs;
+            instrumentIDs.Insert(0, this._all);
+            return instrumentIDs;
         }
 
         #endregion
@@ -205,9 +205,9 @@ namespace Prironor.Main.View.Config
             ComboBox curComboBox = sender as ComboBox;
             // The list is rebuilt on every load so it follows the row's current exchange.
             curComboBox.Items.Clear();
-            foreach (var curOdr in productIDs)
+            foreach (var productID in productIDs)
             {
-                curComboBox.Items.Add(curOdr);
+                curComboBox.Items.Add(productID);
             }
             // The current value stays selected if it is still offered; otherwise the selection is
             // null.
@@ -239,9 +239,9 @@ namespace Prironor.Main.View.Config
             var instruments = this.GetInstrumentIDs(exchangeId, productId);
             ComboBox curComboBox = sender as ComboBox;
             curComboBox.Items.Clear();
-            foreach (var curOdr in instruments)
+            foreach (var instrument in instruments)
             {
-                curComboBox.Items.Add(curOdr);
+                curComboBox.Items.Add(instrument);
             }
             curComboBox.SelectedItem = instruments.FirstOrDefault(p => p == curComboBox.Text);
             curComboBox.IsDropDownOpen = true;

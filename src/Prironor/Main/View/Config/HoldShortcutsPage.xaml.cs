@@ -57,8 +57,8 @@ namespace Prironor.Main.View.Config
         {
             IsNeedRefresh = true;
         }
-        public System.Collections.ObjectModel.ObservableCollection<string> OCFlagNameList { get; set; }
-        public System.Collections.ObjectModel.ObservableCollection<string> ModeNameList { get; set; }
+        public ObservableCollection<string> OCFlagNameList { get; set; }
+        public ObservableCollection<string> ModeNameList { get; set; }
         public TrulyObservableCollection<HoldOperation> HoldOperations { get; set; }
         public void SaveConfig()
         {
@@ -68,17 +68,17 @@ namespace Prironor.Main.View.Config
             {
                 if (IsNeedRefresh)
                 {
-                    var _holdOperations = ConfigManager.GetInstance().HoldShortcutsConfig.HoldOperations;
+                    var storedOperations = ConfigManager.GetInstance().HoldShortcutsConfig.HoldOperations;
                     foreach (var op in HoldOperations)
                     {
                         // Stored entries are matched by Key and Offset; of a duplicate pair the
                         // first is taken.
-                        if (_holdOperations.Any(opr => opr.Key == op.Key && opr.Offset == op.Offset))
+                        if (storedOperations.Any(opr => opr.Key == op.Key && opr.Offset == op.Offset))
                         {
-                            var _op = _holdOperations.First(opr => opr.Key == op.Key && opr.Offset == op.Offset);
-                            if (_op != null)
+                            var storedOp = storedOperations.First(opr => opr.Key == op.Key && opr.Offset == op.Offset);
+                            if (storedOp != null)
                             {
-                                op.IsChecked = _op.IsChecked;
+                                op.IsChecked = storedOp.IsChecked;
                             }
                         }
                     }
