@@ -77,7 +77,7 @@ namespace Prironor.Main
                 try {
                     // A missing or unparseable date makes isOK false, which forces the size check.
                     lastClearTime = DateTime.Parse(Util.ReadIniData("Log", "LastClearDate", "0", clientParamPath)); }
-                catch (Exception e) { isOK = false;}
+                catch (Exception) { isOK = false;}
                 if (!isOK ||DateTime.Today.Date > lastClearTime.AddDays(14))
                 {
                     long logSize = CheckLogSpace("Log");

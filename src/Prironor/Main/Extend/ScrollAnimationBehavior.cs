@@ -12,7 +12,7 @@ namespace Prironor.Main.Extend
     {
 
         private static DateTime lastKeyDown = DateTime.Now;
-        private static ScrollViewer lst = new ScrollViewer();
+        private static ScrollViewer listScrollViewer = new ScrollViewer();
         public static DependencyProperty VerticalOffsetProperty =
             DependencyProperty.RegisterAttached("VerticalOffset", typeof(double), typeof(ScrollAnimationBehavior),
             new UIPropertyMetadata(0.0, OnVerticalOffsetChanged));
@@ -254,12 +254,12 @@ namespace Prironor.Main.Extend
         {
             // The list's internal viewer is found only once the template is applied, which is why
             // this waits for Loaded.
-            lst = VisualTreeUtility.FindVisualChild<ScrollViewer>(listBox);
-            AnimationScrollViewerBehavior(lst);
+            listScrollViewer = VisualTreeUtility.FindVisualChild<ScrollViewer>(listBox);
+            AnimationScrollViewerBehavior(listScrollViewer);
             // Lists always get a 200 ms animation and 16-pixel arrow steps, replacing any values
             // set earlier.
-            SetTimeDuration(lst, new TimeSpan(0, 0, 0, 0, 200));
-            SetPointsToScroll(lst, 16);
+            SetTimeDuration(listScrollViewer, new TimeSpan(0, 0, 0, 0, 200));
+            SetPointsToScroll(listScrollViewer, 16);
             // A list loads again after it was unloaded, so each handler is removed before it is
             // added.
             listBox.SelectionChanged -= List_LayoutUpdated;
