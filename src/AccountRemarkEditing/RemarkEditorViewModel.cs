@@ -18,10 +18,10 @@ namespace AccountRemarkEditing
         /// <summary>
         /// Called with true on confirm and false on cancel; may be null.
         /// </summary>
-        private Action<bool> BackHandle;
+        private Action<bool> closeCallback;
         public RemarkEditorViewModel(Action<bool> action)
         {
-            this.BackHandle = action;
+            this.closeCallback = action;
             this.RemarkInfos = new ObservableCollection<RemarkInfoItem>();
         }
 
@@ -99,12 +99,12 @@ namespace AccountRemarkEditing
             ConfigManager.GetInstance().AccountConfig.SaveAccountRemarkInfo(infos);
             
             // True tells the owner the notes were saved; Cancel passes false and saves nothing.
-            BackHandle?.Invoke(true);
+            closeCallback?.Invoke(true);
         }
        
         private void Cancel()
         {
-            BackHandle?.Invoke(false);
+            closeCallback?.Invoke(false);
         }
         #endregion
     }

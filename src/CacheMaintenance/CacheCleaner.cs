@@ -16,7 +16,7 @@ namespace CacheMaintenance
     {
         static CacheCleaner instance;
 
-        static object someLockObj = new object();
+        static object locker = new object();
 
         private string configIniFile;
 
@@ -24,16 +24,16 @@ namespace CacheMaintenance
 
         private string filepath;
 
-        private bool _delImgFlag;
+        private bool cleanupNeeded;
 
         public bool IsCleanupNeeded()
         {
-            return _delImgFlag;
+            return cleanupNeeded;
         }
         public static CacheCleaner GetInstance()
         {
             // The lock makes sure that concurrent first calls build only one instance.
-            lock (someLockObj)
+            lock (locker)
             {
                 if (instance == null)
                 {
@@ -53,13 +53,13 @@ namespace CacheMaintenance
             string currentdir = appPath.Substring(index + 1);
             filepath = string.Format(Localizer.StringTable.GetString(782), System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData), currentdir);
             configIniFile = appPath + Localizer.StringTable.GetString(814);
-            _delImgFlag = false;
+            cleanupNeeded = false;
         }
         public void StartBackgroundCleanup()
         {
-            Thread _UpdateThread = new Thread(new ThreadStart(updateClearImgCount));
-            _UpdateThread.IsBackground = true;
-            _UpdateThread.Start();
+            Thread cleanupThread = new Thread(new ThreadStart(ClearOldLogs));
+            cleanupThread.IsBackground = true;
+            cleanupThread.Start();
         }
         public void PurgeOldFiles()
         {
@@ -69,7 +69,7 @@ namespace CacheMaintenance
             DateTime dayofTime = now.AddDays(-7);
             FileUtility.DeleteFiles(tmpdir, dayofTime);
             // The date is stored in the short date format of the current culture, and
-            // updateClearImgCount parses it back with the same culture rules.
+            // ClearOldLogs parses it back with the same culture rules.
             Util.WriteIniData(Localizer.StringTable.GetString(850), Localizer.StringTable.GetString(860), now.ToShortDateString(), configIniFile);
         }
         private long getSizeForDiskUsage(string path)
@@ -162,7 +162,7 @@ namespace CacheMaintenance
                 NLogger.LogSysInfo(ex.Message, "");
             }
         }
-        private void updateClearImgCount()
+        private void ClearOldLogs()
         {
             DateTime now = DateTime.Now.Date;
             // The cutoff is today's date at midnight, so files from earlier days are deleted.
@@ -200,7 +200,7 @@ namespace CacheMaintenance
                 if (getSizeForDiskUsage(Localizer.StringTable.GetString(850)) / 1024.0 > 500)
                 {
                     // Once set, the flag is never reset in this class.
-                    _delImgFlag = true;
+                    cleanupNeeded = true;
                 }
             }
         }

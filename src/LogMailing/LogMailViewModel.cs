@@ -28,9 +28,9 @@ namespace LogMailing
     internal class LogMailViewModel : ViewModelBase
     {
         HsWindow curWindow;
-        public LogMailViewModel(HsWindow a)
+        public LogMailViewModel(HsWindow window)
         {
-            curWindow = a;
+            curWindow = window;
             curWindow.Activated += curWindow_Activated;
         }
 
@@ -41,7 +41,7 @@ namespace LogMailing
             LogBuff = NLogger.LogBuffer;            
         }      
 
-        HsButton MailMesageItem = null;
+        HsButton postButton = null;
 
         MailMessage msg = null;
         /// <summary>
@@ -51,10 +51,10 @@ namespace LogMailing
         /// </summary>
         void client_SendCompleted(object sender, AsyncCompletedEventArgs e)
         {         
-            SmtpClient item = sender as SmtpClient;
-            if (item != null)
+            SmtpClient client = sender as SmtpClient;
+            if (client != null)
             {
-                item.Dispose();
+                client.Dispose();
             }
 
             if (msg != null)
@@ -65,7 +65,7 @@ namespace LogMailing
             //发送完成后显示正常邮件已发送
             Application.Current.Dispatcher.BeginInvoke(new Action(() =>
             {
-                MailMesageItem.Content = ResourceUtility.LoadString(StringResource.MailConfig_View_Click_SendMail);
+                postButton.Content = ResourceUtility.LoadString(StringResource.MailConfig_View_Click_SendMail);
 
                 if (e.Error != null)
                 {
@@ -157,10 +157,10 @@ namespace LogMailing
             {
                 return new RelayCommand<object>(obj =>
                 {
-                    MailMesageItem = obj as HsButton;
+                    postButton = obj as HsButton;
                     string btnText = ResourceUtility.LoadString(StringResource.MailConfig_View_Click_Prompt_Wait);
 
-                    if (MailMesageItem == null)
+                    if (postButton == null)
                     {
                         return;
                     }
@@ -168,11 +168,11 @@ namespace LogMailing
 
                     // The wait text doubles as a busy flag. A second click while a send is still
                     // in flight is ignored.
-                    if (MailMesageItem.Content == btnText)
+                    if (postButton.Content == btnText)
                     {
                         return;
                     }
-                    MailMesageItem.Content = btnText;
+                    postButton.Content = btnText;
 
                     MailSender senderInfo = ConfigManager.GetInstance().MailConfig.Sender;
                     List<string> recvicerLst = ConfigManager.GetInstance().MailConfig.RecvicerLst;
@@ -183,7 +183,7 @@ namespace LogMailing
                     // text back and returns silently.
                     if (senderInfo == null || recvicerLst == null || recvicerLst.Count == 0)
                     {
-                        MailMesageItem.Content = ResourceUtility.LoadString(StringResource.MailConfig_View_Click_SendMail);
+                        postButton.Content = ResourceUtility.LoadString(StringResource.MailConfig_View_Click_SendMail);
                         return;
                     }
 
@@ -278,8 +278,8 @@ namespace LogMailing
                     catch (Exception ex)
                     {
                         NLogger.LogSysError(ex, "客户端发邮件错误");
-                        MailMesageItem.Content = ResourceUtility.LoadString(StringResource.MailConfig_View_Click_Hint_SendMailFaild);                    
-                        MailMesageItem.Content = ResourceUtility.LoadString(StringResource.MailConfig_View_Click_SendMail);
+                        postButton.Content = ResourceUtility.LoadString(StringResource.MailConfig_View_Click_Hint_SendMailFaild);                    
+                        postButton.Content = ResourceUtility.LoadString(StringResource.MailConfig_View_Click_SendMail);
 
                         HsMessageBox.Show(ResourceUtility.LoadString(StringResource.MailConfig_View_Click_Hint_SendMailFaild), ResourceUtility.LoadString(StringResource.MailConfig_View_Click_Prompt), MessageBoxButton.OK);
                     }
